@@ -1,17 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using SFB;
-using OpenCVForUnity.CoreModule;
-using OpenCVForUnity.ImgcodecsModule;
-using OpenCVForUnity.ImgprocModule;
-using OpenCVForUnity.UnityUtils;
 using System.IO;
 using System.Diagnostics;
-using ImageMagick;
 using System;
 using Debug = UnityEngine.MonoBehaviour;
-using ImageMagick.Formats;
 
 /// <summary>
 /// Writes frames that have subtitles to an SRT-style text file named after the project.

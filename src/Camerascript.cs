@@ -1,7 +1,6 @@
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityTimelapse;
 
 public class Camerascript : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityTimelapse;
 
 public class GameManager : MonoBehaviour
 {

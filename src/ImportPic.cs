@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 using UnityEngine;
-using UnityTimelapse;
 public class ImportPic : MonoBehaviour
 {
     // Start is called before the first frame update

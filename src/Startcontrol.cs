@@ -3,12 +3,10 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System.IO;
 using EnhancedUI.EnhancedScroller;
-using MiniJSON;
 using System;
 using System.Runtime.InteropServices;
 using UnityEngine.Networking;
 using Aliyun.OSS;
-using Aliyun.OSS.Util;
 using System.Linq;
 using System.Text;
 
@@ -128,7 +126,7 @@ public class Startcontrol : MonoBehaviour, IEnhancedScrollerDelegate
     /// </summary>
     private void CreatNewProject()
     {
-        if (inputname.text == null)
+        if (string.IsNullOrEmpty(inputname.text))
         {
 
             return;
@@ -245,13 +243,14 @@ public class Startcontrol : MonoBehaviour, IEnhancedScrollerDelegate
 
 
     /// <summary>
-    /// Removes only the first entry with that name, then deletes the folder with all its contents.
+    /// Removes the entry with that name and folder (copies share the name), then deletes the
+    /// folder with all its contents.
     /// </summary>
     public void DeletProject(string pronamedel, string filepath)
     {
         prodata.Remove(prodata.Find((ProjectData ProjectData) =>
         {
-            return ProjectData.proname == pronamedel;
+            return ProjectData.proname == pronamedel && ProjectData.propath == filepath;
         }));
 
         if (Directory.Exists(filepath))
@@ -441,7 +440,7 @@ public class Jsondatapro
 
 //windows调用的dll接口
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
-public class OpenDialogFile
+public class OpenFileName
 {
     public int structSize;
     public IntPtr dlgOwner = IntPtr.Zero;
@@ -488,9 +487,9 @@ public class OpenDialogDir
 public class WindowsExplorer
 {
     [DllImport("Comdlg32.dll", SetLastError = true, ThrowOnUnmappableChar = true, CharSet = CharSet.Auto)]
-    public static extern bool GetOpenFileName([In, Out] OpenDialogFile ofn);
+    public static extern bool GetOpenFileName([In, Out] OpenFileName ofn);
     [DllImport("Comdlg32.dll", SetLastError = true, ThrowOnUnmappableChar = true, CharSet = CharSet.Auto)]
-    public static extern bool GetSaveFileName([In, Out] OpenDialogFile ofn);
+    public static extern bool GetSaveFileName([In, Out] OpenFileName ofn);
     [DllImport("shell32.dll", SetLastError = true, ThrowOnUnmappableChar = true, CharSet = CharSet.Auto)]
     public static extern IntPtr SHBrowseForFolder([In, Out] OpenDialogDir ofn);
     [DllImport("shell32.dll", SetLastError = true, ThrowOnUnmappableChar = true, CharSet = CharSet.Auto)]

@@ -1,5 +1,3 @@
-using Common;
-using FMETP;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Video;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
