@@ -116,6 +116,8 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
         RecordData = _data;
         fathercon = GameObject.Find("Container").transform;
         DisplayCurrentFrame(0);
+        // No middle cell has been shown yet, so the first one found once the list is loaded is.
+        precellindexmid = -1;
         bselect = false;
         ycpimg = GameObject.Find("ycpimg").GetComponent<RawImage>();
         ycpimg.gameObject.SetActive(false);
@@ -246,10 +248,12 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
                 }
                 else
                 {
-                    // Back on the anchor, only the neighbours are cleared; at the last index
-                    // cellindexmid + 1 is past the end of the list.
-                    if (cellindexmid == 0 || cellindexmid == _data.Count - 1)
+                    // Back on the anchor, only the neighbours are cleared; at either end only the
+                    // one that exists.
+                    if (cellindexmid == 0)
                         _data[cellindexmid + 1].t = false;
+                    else if (cellindexmid == _data.Count - 1)
+                        _data[cellindexmid - 1].t = false;
                     else
                     {
                         _data[cellindexmid + 1].t = false;

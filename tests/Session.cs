@@ -64,6 +64,27 @@ public class Session : IDisposable
         Do("set inputname " + name, "set inputdirect " + director, "click creatok", "wait 0.5");
     }
 
+    /// <summary>A project with that many frames, made by hand and opened from the start screen.</summary>
+    public void OpenProjectWithFrames(int count)
+    {
+        CreateProject("film");
+        Do("click btnsetup", "key LeftControl+J", "wait 0.2");
+        MakeFrames(SaveFolder + "/film0", count);
+        Do("click 0/OpenProject", "wait 0.5");
+    }
+
+    /// <summary>The saved timeline: the picture names in 项目序列.json.</summary>
+    public string SavedTimeline()
+    {
+        JsonData data = JsonUtility.FromJson<JsonData>(File.ReadAllText(SaveFolder + "/film0/项目序列.json"));
+        return string.Join(",", data.picdata.Select(p => p.picname));
+    }
+
+    public static string Marks()
+    {
+        return string.Join(",", PlayerScrollerController._instance._data.Where(d => d.t).Select(d => d.posindex));
+    }
+
     /// <summary>A project folder made by hand: pictures in 预览图 and 拍摄图 and a 项目序列.json listing them.</summary>
     public static void MakeFrames(string folder, int count, int width = 64, int height = 36)
     {
