@@ -63,7 +63,7 @@ public class KeyboardManger : MonoBehaviour
             // down.
             if(Input.GetKeyDown(KeyCode.K))
             {
-                uckcontrol.Iskeying(!uckcontrol.togiskeying);
+                uckcontrol.Iskeying(!uckcontrol.togiskeying.isOn);
             }
             // Undo only restores the one snapshot taken by the last RecordCommand call.
             if (Input.GetKeyDown(KeyCode.Z))

@@ -70,6 +70,12 @@ public class UChromaKey : MonoBehaviour
         }
     }
 
+    /// <summary>Turning the component off stops the camera.</summary>
+    void OnDisable()
+    {
+        QuitScene();
+    }
+
     /// <summary>Stops the camera.</summary>
     public void QuitScene()
     {

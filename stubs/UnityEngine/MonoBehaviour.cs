@@ -47,6 +47,11 @@ namespace UnityEngine
             SendMessageByName("OnEnable");
         }
 
+        internal override void SendOnDisable()
+        {
+            SendMessageByName("OnDisable");
+        }
+
         /// <summary>
         /// Calls the message on the most derived type that declares it, private ones too.
         /// </summary>

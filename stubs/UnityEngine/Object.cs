@@ -474,8 +474,13 @@ namespace UnityEngine
                 if (enabledValue == value)
                     return;
                 enabledValue = value;
-                if (value && gameObject != null && gameObject.awoken && gameObject.activeInHierarchy)
-                    SendOnEnable();
+                if (gameObject != null && gameObject.awoken && gameObject.activeInHierarchy)
+                {
+                    if (value)
+                        SendOnEnable();
+                    else
+                        SendOnDisable();
+                }
             }
         }
 
@@ -485,6 +490,10 @@ namespace UnityEngine
         }
 
         internal virtual void SendOnEnable()
+        {
+        }
+
+        internal virtual void SendOnDisable()
         {
         }
     }

@@ -185,8 +185,8 @@ namespace UnityEngine
         public WebCamTexture(string deviceName)
         {
             this.deviceName = deviceName;
-            base.width = 1280;
-            base.height = 720;
+            base.width = 1920;
+            base.height = 1080;
         }
 
         public void Play()
