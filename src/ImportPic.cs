@@ -91,5 +91,6 @@ public class ImportPic : MonoBehaviour
         dataadd.picname = GameManager.picnames;
         dataadd.texSst = tex2d;
         dataadd.t = false;
+        playdatas.Insert(dataadd.posindex, dataadd);
     }
 }

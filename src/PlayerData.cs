@@ -323,8 +323,8 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
         }
         else
         {
-            // The next file name number starts at the count of files in photopath, and imports
-            // increment it before use.
+            // The next file name number starts at the count of files in photopath; photos and
+            // imports use it, then count it up.
             picnames = Directory.GetFileSystemEntries(photopath).Length;
 
             string productString = File.ReadAllText(jsonpath);
@@ -723,7 +723,6 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
                 if (File.Exists(fileName))
                 {
 
-                    picnames++;
                     string newpath = photopath + "/" + picnames.ToString() + ".jpg";
                     string pathsst = filepathsst + "/" + picnames.ToString() + ".jpg";
                     byte[] bbbyt = System.IO.File.ReadAllBytes(fileName);
@@ -732,6 +731,7 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
                     // Each image goes in before the middle cell in selection order, and copies go
                     // to both photo folders under the new number.
                     _data.Insert(iadd, new PlayerData() { picname = picnames, texSst = tex2D });
+                    picnames++;
                     iadd += 1;
                     File.Copy(fileName, newpath);
                     File.Copy(fileName, pathsst);
