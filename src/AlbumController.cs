@@ -29,7 +29,7 @@ public class ExportSrt:MonoBehaviour
         // Only frames with a non-empty subtitle produce a block; numbering starts at 1.
         for (int i = 0; i < PlayerScrollerController._instance._data.Count; i++)
         {
-            if (PlayerScrollerController._instance._data[i].subtitle != "")
+            if (!string.IsNullOrEmpty(PlayerScrollerController._instance._data[i].subtitle))
             {
                 SubtitleBlock subtitleBlock = new SubtitleBlock(PlayerScrollerController._instance._data[i], subtitleBlocks.Count+1);
                 subtitleBlocks.Add(subtitleBlock);

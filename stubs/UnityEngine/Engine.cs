@@ -105,11 +105,12 @@ namespace UnityEngine
             return found;
         }
 
-        static List<MonoBehaviour> Live()
+        // The scripts of active objects, or of all objects: an Invoke runs on an inactive one too.
+        static List<MonoBehaviour> Live(bool inactiveToo = false)
         {
             var list = new List<MonoBehaviour>();
             foreach (GameObject go in objects.ToArray())
-                if (go.activeInHierarchy)
+                if (inactiveToo || go.activeInHierarchy)
                     foreach (Component c in go.components.ToArray())
                         if (c is MonoBehaviour mb)
                             list.Add(mb);
@@ -139,7 +140,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in Live())
                 if (mb.IsAlive && mb.enabled && mb.started && mb.gameObject.activeInHierarchy)
                     mb.SendMessageByName("Update");
-            foreach (MonoBehaviour mb in Live())
+            foreach (MonoBehaviour mb in Live(true))
                 RunInvokes(mb);
             foreach (MonoBehaviour mb in Live())
                 RunCoroutines(mb, false);
@@ -201,7 +202,7 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour.Invocation inv in mb.invocations.ToArray())
             {
-                while (mb.IsAlive && mb.gameObject.activeInHierarchy && mb.invocations.Contains(inv) && inv.next <= Time.time + 0.0001f)
+                while (mb.IsAlive && mb.invocations.Contains(inv) && inv.next <= Time.time + 0.0001f)
                 {
                     if (inv.rate < 0)
                         mb.invocations.Remove(inv);

@@ -91,14 +91,21 @@ namespace UnityEngine
 
         internal static Task<(byte[], string)> Send(string url, HttpMethod method, HttpContent content)
         {
+            if (!url.Contains("://") || url.StartsWith("file://"))
+            {
+                try
+                {
+                    return Task.FromResult<(byte[], string)>((File.ReadAllBytes(url.Contains("://") ? new Uri(url).LocalPath : url), null));
+                }
+                catch (Exception e)
+                {
+                    return Task.FromResult<(byte[], string)>((null, e.Message));
+                }
+            }
             return Task.Run<(byte[], string)>(async () =>
             {
                 try
                 {
-                    if (!url.Contains("://"))
-                        return (File.ReadAllBytes(url), null);
-                    if (url.StartsWith("file://"))
-                        return (File.ReadAllBytes(new Uri(url).LocalPath), null);
                     using (var request = new HttpRequestMessage(method, url) { Content = content })
                     using (HttpResponseMessage response = await client.SendAsync(request))
                     {
@@ -181,7 +188,7 @@ namespace UnityEngine.Networking
                 error = t.Result.error;
                 isNetworkError = t.Result.body == null;
                 isHttpError = t.Result.body != null && t.Result.error != null;
-            });
+            }, TaskContinuationOptions.ExecuteSynchronously);
             return new UnityWebRequestAsyncOperation { task = done };
         }
 
