@@ -35,6 +35,16 @@ public class Session : IDisposable
             Host.Do(c);
     }
 
+    /// <summary>Runs frames, as real time passes, until the condition holds or a minute is over.</summary>
+    public static void WaitFor(Func<bool> condition)
+    {
+        for (int i = 0; i < 3000 && !condition(); i++)
+        {
+            Engine.Frame();
+            System.Threading.Thread.Sleep(20);
+        }
+    }
+
     /// <summary>Starts the program again in the same folder.</summary>
     public void Restart()
     {

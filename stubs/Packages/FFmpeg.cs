@@ -1,6 +1,7 @@
 // Stand-in for the FFmpeg asset (FFmpegParser, FFmpegCommands, DecodeEncodeData, ProgressView),
-// which no registry serves: a working replacement that runs Debian's ffmpeg and reports start,
-// progress, success or failure and the end to the handler, on the main thread.
+// which no registry serves: a working replacement that runs Debian's ffmpeg (the caller waits for
+// it) and reports start, progress, success or failure and the end to the handler, on the main
+// thread, from the next frame on.
 using System.Collections.Concurrent;
 using System;
 using System.Diagnostics;
@@ -72,30 +73,24 @@ namespace FFmpeg
                 FFmpegParser.Post(h => h.OnFinish());
                 return;
             }
-            p.EnableRaisingEvents = true;
-            string last = "";
-            p.ErrorDataReceived += (s, e) =>
+            string line, last = "";
+            while ((line = p.StandardError.ReadLine()) != null)
             {
-                if (e.Data == null)
-                    return;
-                last = e.Data;
-                if (e.Data.StartsWith("frame="))
-                    FFmpegParser.Post(h => h.OnProgress(e.Data));
-            };
-            p.Exited += (s, e) =>
+                last = line;
+                string progress = line;
+                if (line.StartsWith("frame="))
+                    FFmpegParser.Post(h => h.OnProgress(progress));
+            }
+            p.WaitForExit();
+            bool ok = p.ExitCode == 0;
+            FFmpegParser.Post(h =>
             {
-                p.WaitForExit();
-                int code = p.ExitCode;
-                FFmpegParser.Post(h =>
-                {
-                    if (code == 0)
-                        h.OnSuccess("Done");
-                    else
-                        h.OnFailure(last);
-                });
-                FFmpegParser.Post(h => h.OnFinish());
-            };
-            p.BeginErrorReadLine();
+                if (ok)
+                    h.OnSuccess("Done");
+                else
+                    h.OnFailure(last);
+            });
+            FFmpegParser.Post(h => h.OnFinish());
         }
     }
 }

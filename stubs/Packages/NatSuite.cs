@@ -60,25 +60,28 @@ namespace NatSuite.Recorders
             samples.AddRange(sampleBuffer);
         }
 
+        /// <summary>Finishes the file before it returns.</summary>
         public Task<string> FinishWriting()
         {
-            return Task.Run(() =>
-            {
-                encoder.StandardInput.Close();
-                encoder.WaitForExit();
-                string output = videoPath + ".mp4";
-                string raw = videoPath + ".f32";
-                var bytes = new byte[samples.Count * 4];
-                Buffer.BlockCopy(samples.ToArray(), 0, bytes, 0, bytes.Length);
-                File.WriteAllBytes(raw, bytes);
-                string args = "-hide_banner -loglevel error -y -i \"" + videoPath + "_video.mp4\" -f f32le -ar " + sampleRate + " -ac " + channelCount
-                    + " -i \"" + raw + "\" -c:v copy -c:a aac -shortest \"" + output + "\"";
-                using (Process mux = Process.Start(new ProcessStartInfo("ffmpeg", args) { UseShellExecute = false }))
-                    mux.WaitForExit();
-                File.Delete(raw);
-                File.Delete(videoPath + "_video.mp4");
-                return output;
-            });
+            return Task.FromResult(Finish());
+        }
+
+        string Finish()
+        {
+            encoder.StandardInput.Close();
+            encoder.WaitForExit();
+            string output = videoPath + ".mp4";
+            string raw = videoPath + ".f32";
+            var bytes = new byte[samples.Count * 4];
+            Buffer.BlockCopy(samples.ToArray(), 0, bytes, 0, bytes.Length);
+            File.WriteAllBytes(raw, bytes);
+            string args = "-hide_banner -loglevel error -y -i \"" + videoPath + "_video.mp4\" -f f32le -ar " + sampleRate + " -ac " + channelCount
+                + " -i \"" + raw + "\" -c:v copy -c:a aac -shortest \"" + output + "\"";
+            using (Process mux = Process.Start(new ProcessStartInfo("ffmpeg", args) { UseShellExecute = false }))
+                mux.WaitForExit();
+            File.Delete(raw);
+            File.Delete(videoPath + "_video.mp4");
+            return output;
         }
     }
 }

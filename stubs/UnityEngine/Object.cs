@@ -316,6 +316,14 @@ namespace UnityEngine
             return transform.FindInChildren<T>();
         }
 
+        /// <summary>Calls the method of that name on every script of this object.</summary>
+        public void SendMessage(string methodName, object value)
+        {
+            foreach (Component c in components.ToArray())
+                if (c is MonoBehaviour mb)
+                    mb.SendMessageByName(methodName, value);
+        }
+
         public T[] GetComponents<T>()
         {
             return components.OfType<T>().ToArray();
