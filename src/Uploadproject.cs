@@ -116,6 +116,7 @@ public class Uploadproject : MonoBehaviour
         catch (Aliyun.OSS.Common.OssException ex)
         {
             print("上传败" + ex.Message);
+            isprogress = false;
             myprocessview.Updateprogressimg(0, "上传失败");
         }
     }

@@ -62,7 +62,7 @@ namespace Aliyun.OSS
 
     public class OssClient
     {
-        static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
+        static readonly HttpClient http = UnityEngine.EnvironmentProxy.Client(60);
         readonly string endpoint;
 
         public OssClient(string endpoint, string accessKeyId, string accessKeySecret)

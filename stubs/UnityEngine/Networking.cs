@@ -85,9 +85,35 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>The proxy that http_proxy names at the time of each request; none for this machine's own addresses.</summary>
+    internal class EnvironmentProxy : System.Net.IWebProxy
+    {
+        public System.Net.ICredentials Credentials { get; set; }
+
+        static string Setting
+        {
+            get { return Environment.GetEnvironmentVariable("http_proxy") ?? Environment.GetEnvironmentVariable("HTTP_PROXY"); }
+        }
+
+        public Uri GetProxy(Uri destination)
+        {
+            return new Uri(Setting);
+        }
+
+        public bool IsBypassed(Uri host)
+        {
+            return string.IsNullOrEmpty(Setting) || host.IsLoopback;
+        }
+
+        internal static HttpClient Client(int seconds)
+        {
+            return new HttpClient(new HttpClientHandler { Proxy = new EnvironmentProxy(), UseProxy = true }) { Timeout = TimeSpan.FromSeconds(seconds) };
+        }
+    }
+
     internal static class Web
     {
-        internal static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+        internal static readonly HttpClient client = EnvironmentProxy.Client(30);
 
         internal static Task<(byte[], string)> Send(string url, HttpMethod method, HttpContent content)
         {
