@@ -1,7 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -112,27 +110,11 @@ public class CameraTests
     [Fact]
     public void SwitchingCameraAndTheIpCameraAndLeavingStopsIt()
     {
-        var listener = new HttpListener();
-        int port = 18000 + System.Environment.ProcessId % 1000;
-        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-        listener.Start();
-        var tex = new Texture2D(40, 30);
-        byte[] jpg = tex.EncodeToJPG();
-        Task.Run(() =>
-        {
-            while (listener.IsListening)
-            {
-                try
-                {
-                    HttpListenerContext c = listener.GetContext();
-                    c.Response.OutputStream.Write(jpg, 0, jpg.Length);
-                    c.Response.Close();
-                }
-                catch (HttpListenerException)
-                {
-                }
-            }
-        });
+        string store = Path.Combine(Path.GetTempPath(), "ipcam-" + System.Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(store + "/127.0.0.1");
+        File.WriteAllBytes(store + "/127.0.0.1/snapshot.jpg", new Texture2D(40, 30).EncodeToJPG());
+        var server = new StandInServer(0, store);
+        server.Start();
         using (var s = new Session())
         {
             s.CreateProject("film");
@@ -141,7 +123,7 @@ public class CameraTests
             s.Do("key C");
             Assert.Equal(WebCamTexture.devices[0].name, Uck().webCamTexture.deviceName);
 
-            Uck().ipcamUrl = "http://127.0.0.1:" + port + "/snapshot.jpg";
+            Uck().ipcamUrl = "http://127.0.0.1:" + server.Port + "/snapshot.jpg";
             s.Do("click OpenIPcam");
             for (int i = 0; i < 100 && Session.Obj("webcamraw").GetComponent<RawImage>().texture.width != 40; i++)
             {
@@ -157,6 +139,6 @@ public class CameraTests
             s.Do("key LeftControl+J", "wait 0.2");
             Assert.False(uck.webCamTexture.isPlaying);
         }
-        listener.Stop();
+        server.Stop();
     }
 }

@@ -314,30 +314,7 @@ namespace UnityEngine
             {
                 building = false;
             }
-            var built = objects.Skip(first).Where(g => g.transform.parent == null).ToList();
-            var woken = new List<GameObject>();
-            foreach (GameObject root in built)
-                Collect(root, woken);
-            foreach (GameObject go in woken)
-            {
-                go.awoken = true;
-                foreach (Component c in go.components.ToArray())
-                    if (c is MonoBehaviour mb && go.activeInHierarchy)
-                        mb.SendAwake();
-            }
-            foreach (GameObject go in woken)
-                foreach (Component c in go.components.ToArray())
-                    if (c is Behaviour b && b.enabled && go.activeInHierarchy)
-                        b.SendOnEnable();
-        }
-
-        static void Collect(GameObject go, List<GameObject> list)
-        {
-            if (!go.activeInHierarchy)
-                return;
-            list.Add(go);
-            foreach (Transform child in go.transform.children.ToArray())
-                Collect(child.gameObject, list);
+            GameObject.Wake(objects.Skip(first).Where(g => g.transform.parent == null).ToList());
         }
     }
 }

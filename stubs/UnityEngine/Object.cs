@@ -201,20 +201,25 @@ namespace UnityEngine
                 CheckAwake();
         }
 
-        // Runs Awake and OnEnable on every newly active object of this tree (all Awakes first).
         internal void CheckAwake()
         {
-            if (Engine.building || !activeInHierarchy)
-                return;
+            if (!Engine.building)
+                Wake(new[] { this });
+        }
+
+        // Runs Awake and OnEnable on every newly active object of these trees (all Awakes first).
+        internal static void Wake(IEnumerable<GameObject> roots)
+        {
             var woken = new List<GameObject>();
-            CollectActive(this, woken);
+            foreach (GameObject root in roots)
+                CollectActive(root, woken);
             foreach (GameObject go in woken)
             {
-                if (go.awoken)
+                if (go.awoken || !go.activeInHierarchy)
                     continue;
                 go.awoken = true;
                 foreach (Component c in go.components.ToArray())
-                    if (c is MonoBehaviour mb)
+                    if (c is MonoBehaviour mb && go.activeInHierarchy)
                         mb.SendAwake();
             }
             foreach (GameObject go in woken)
