@@ -121,16 +121,18 @@ public static class Host
 
     static void Set(string rest)
     {
-        int split = rest.LastIndexOf(' ');
-        string name = split < 0 ? rest : rest.Substring(0, split);
-        string value = split < 0 ? "" : rest.Substring(split + 1);
-        GameObject go = Engine.Find(name, true);
-        if (go == null && split >= 0)
+        // The name is the shortest start of the line that names an object; the rest is the value.
+        string name = rest, value = "";
+        for (int split = rest.IndexOf(' '); split >= 0; split = rest.IndexOf(' ', split + 1))
         {
-            name = rest;
-            value = "";
+            if (Engine.Find(rest.Substring(0, split), true) != null)
+            {
+                name = rest.Substring(0, split);
+                value = rest.Substring(split + 1);
+                break;
+            }
         }
-        go = Find(name, true);
+        GameObject go = Find(name, true);
         if (go == null)
             return;
         if (go.GetComponent<InputField>() is InputField field)

@@ -116,7 +116,7 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
         RecordData = _data;
         fathercon = GameObject.Find("Container").transform;
         DisplayCurrentFrame(0);
-        // No middle cell has been shown yet, so the first one found once the list is loaded is.
+        // Nothing is shown yet: the first middle cell found once the list has loaded is displayed.
         precellindexmid = -1;
         bselect = false;
         ycpimg = GameObject.Find("ycpimg").GetComponent<RawImage>();

@@ -108,6 +108,8 @@ public class Uisetting : MonoBehaviour
             // Directory.Move throws if the target folder already exists.
             Directory.Move(GameManager.myprojectdata.propath, Startcontrol.winAndropropath + "/" + GameManager.myprojectdata.proname + GameManager.myprojectdata.copytimes);
             GameManager.myprojectdata.propath = Startcontrol.winAndropropath + "/" + GameManager.myprojectdata.proname + GameManager.myprojectdata.copytimes;
+            // The timeline is saved after this, into the moved folder.
+            GameManager.jsonpath = GameManager.myprojectdata.propath + "/项目序列.json";
         }
         GameManager.myprojectdata.recenttime = DateTime.Now.ToString();
         Startcontrol._instance.WriteProjectJson();

@@ -196,7 +196,8 @@ public class EditorTests
             s.Do("click amcap", "key LeftShift+C");
             Assert.Equal(2, Engine.Log.Count(l => l == "OpenURL: " + Application.streamingAssetsPath + "/amcap.exe"));
             s.Do("set inputtitle movie", "quit");
-            Assert.True(Directory.Exists(s.SaveFolder + "/movie0"));
+            Assert.True(File.Exists(s.SaveFolder + "/movie0/项目序列.json"));
+            Assert.Empty(Engine.Errors);
 
             s.Restart();
             s.Do("click 0/OpenProject", "wait 0.5", "click btnsetup", "key LeftControl+J", "wait 0.2");
