@@ -60,7 +60,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool mute;
-        public float volume = 1f;
         float playingUntil = -1f;
         /// <summary>The clips played, in order.</summary>
         public readonly System.Collections.Generic.List<AudioClip> played = new System.Collections.Generic.List<AudioClip>();
@@ -81,11 +80,6 @@ namespace UnityEngine
                 return;
             played.Add(clip);
             playingUntil = Math.Max(playingUntil, Time.time + (clip.data == null ? 0f : clip.length));
-        }
-
-        public void Play()
-        {
-            PlayOneShot(clip);
         }
 
         public void Stop()

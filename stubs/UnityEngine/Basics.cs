@@ -43,11 +43,6 @@ namespace UnityEngine
             get { return new Vector3(0, 1, 0); }
         }
 
-        public static Vector3 zero
-        {
-            get { return new Vector3(0, 0, 0); }
-        }
-
         public static Vector3 operator *(Vector3 v, float f)
         {
             return new Vector3(v.x * f, v.y * f, v.z * f);
@@ -137,10 +132,6 @@ namespace UnityEngine
             return random.Next(min, max);
         }
 
-        public static float Range(float min, float max)
-        {
-            return min + (float)random.NextDouble() * (max - min);
-        }
     }
 
     public static class Time
@@ -166,10 +157,6 @@ namespace UnityEngine
             Log(message);
         }
 
-        public static void LogWarning(object message)
-        {
-            Log(message);
-        }
     }
 
     public static class Application
@@ -284,9 +271,6 @@ namespace UnityEngine
             File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
         }
 
-        public static void Save()
-        {
-        }
     }
 
     public static class Resources

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         internal IEnumerator routine;
         internal MonoBehaviour owner;
-        internal Coroutine child;
         internal object waitFor;
         internal float resumeTime;
         internal int yieldFrame;
@@ -79,29 +78,11 @@ namespace UnityEngine
             return co;
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            MethodInfo m = Engine.FindMessage(GetType(), methodName, 0);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
-
         public void StopCoroutine(IEnumerator routine)
         {
             foreach (Coroutine co in coroutines)
                 if (co.routine == routine)
                     co.done = true;
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-                routine.done = true;
-        }
-
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine co in coroutines)
-                co.done = true;
         }
 
         public void Invoke(string methodName, float time)
@@ -122,11 +103,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName)
         {
             invocations.RemoveAll(i => i.method == methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return invocations.Exists(i => i.method == methodName);
         }
 
         public static void print(object message)

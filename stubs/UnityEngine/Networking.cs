@@ -75,10 +75,6 @@ namespace UnityEngine
             get { return task.IsCompleted ? task.Result.body : null; }
         }
 
-        public string text
-        {
-            get { return bytes == null ? null : Encoding.UTF8.GetString(bytes); }
-        }
 
         public void Dispose()
         {
@@ -164,10 +160,6 @@ namespace UnityEngine.Networking
     {
         public byte[] data { get; internal set; }
 
-        public string text
-        {
-            get { return data == null ? null : Encoding.UTF8.GetString(data); }
-        }
     }
 
     public class DownloadHandlerAudioClip : DownloadHandler
@@ -193,11 +185,6 @@ namespace UnityEngine.Networking
             this.url = url;
             this.method = method;
             this.form = form;
-        }
-
-        public static UnityWebRequest Get(string uri)
-        {
-            return new UnityWebRequest(uri, HttpMethod.Get, null);
         }
 
         public static UnityWebRequest Post(string uri, WWWForm formData)

@@ -75,11 +75,6 @@ namespace UnityEngine
                 obj.destroyed = true;
         }
 
-        public static void Destroy(Object obj, float t)
-        {
-            Destroy(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -98,11 +93,6 @@ namespace UnityEngine
                         return t;
             }
             return null;
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return Instantiate(original, null);
         }
 
         /// <summary>
@@ -152,10 +142,6 @@ namespace UnityEngine
         internal bool persistent;
         internal bool awoken;
         Transform transformValue;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {
@@ -386,8 +372,6 @@ namespace UnityEngine
     {
         internal Transform parentValue;
         internal readonly List<Transform> children = new List<Transform>();
-        public Vector3 position;
-        public Vector3 localScale = new Vector3(1, 1, 1);
 
         public Transform parent
         {
@@ -398,16 +382,6 @@ namespace UnityEngine
         public Transform root
         {
             get { return parentValue == null ? this : parentValue.root; }
-        }
-
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
         }
 
         public void SetParent(Transform p)

@@ -4,7 +4,6 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public RenderTexture targetTexture;
     }
 
     public enum ForceMode

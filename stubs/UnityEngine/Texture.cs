@@ -147,15 +147,6 @@ namespace UnityEngine
     {
         public static RenderTexture active;
 
-        public RenderTexture()
-        {
-        }
-
-        public RenderTexture(int width, int height, int depth)
-        {
-            this.width = width;
-            this.height = height;
-        }
     }
 
     public class Sprite : Object
@@ -177,10 +168,6 @@ namespace UnityEngine
 
         public string deviceName;
         public bool isPlaying { get; private set; }
-
-        public WebCamTexture() : this(devices[0].name)
-        {
-        }
 
         public WebCamTexture(string deviceName)
         {
