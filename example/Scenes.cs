@@ -334,6 +334,11 @@ public static class Scenes
         keying.sliderHue = Add<Slider>("sliderHue", keyingGo);
         keying.sliderOp = Add<Slider>("sliderOp", keyingGo);
         keying.sliderEdgeshar = Add<Slider>("sliderEdgeshar", keyingGo);
+        // The sliders hold the values the keying panel starts with, as a scene file would.
+        keying.sliderRgb.value = 0.66f;
+        keying.sliderHue.value = 0.63f;
+        keying.sliderOp.value = 1f;
+        keying.sliderEdgeshar.value = 0.5f;
         keying.textRgb = Txt("textRgb", keyingGo);
         keying.textHue = Txt("textHue", keyingGo);
         keying.textOp = Txt("textOp", keyingGo);

@@ -162,9 +162,9 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
             return;
         }
         ycpimg.gameObject.SetActive(true);
-        // Onion skin shows the frame just before the camera cell; this throws when the camera cell
+        // Onion skin shows the frame just before the camera cell, and nothing when the camera cell
         // is at index 0.
-        ycpimg.texture = _data[ShareData.shotindex - 1].texSst;
+        ycpimg.texture = ShareData.shotindex > 0 ? _data[ShareData.shotindex - 1].texSst : imgalpzero;
 
     }
     // Update is called once per frame
@@ -172,7 +172,7 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
     {
         if (ycpimg.gameObject.activeInHierarchy)
         {
-            ycpimg.texture = _data[ShareData.shotindex - 1].texSst;
+            ycpimg.texture = ShareData.shotindex > 0 ? _data[ShareData.shotindex - 1].texSst : imgalpzero;
         }
 
         // Cells are 120 units wide, so positions outside 0 to Count*120+50 are overscroll and this
@@ -335,21 +335,21 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
                 for (int i = 0; i < jsonData.picdata.Count; i++)
                 {
                     string picpath = filepathsst + "/" + jsonData.picdata[i].picname.ToString() + ".jpg";
-                    // Entries whose image file is missing are dropped, so posindex follows the
-                    // JSON order but may skip numbers.
+                    // Entries whose image file is missing are dropped, and posindex is the
+                    // frame's place in the list.
                     if (File.Exists(picpath))
                     {
                         byte[] byt = System.IO.File.ReadAllBytes(picpath);
                         Texture2D tex2D = new Texture2D(384, 216);                      
                         tex2D.LoadImage(byt);
-                        _data.Add(new PlayerData() { posindex = i, picname = jsonData.picdata[i].picname, texSst = tex2D, t = false,isclip= jsonData.picdata[i].isclip,DvalueFrames=jsonData.picdata[i].endframe,clip=null,subtitle= jsonData.picdata[i].subtitle });
+                        _data.Add(new PlayerData() { posindex = _data.Count, picname = jsonData.picdata[i].picname, texSst = tex2D, t = false,isclip= jsonData.picdata[i].isclip,DvalueFrames=jsonData.picdata[i].endframe,clip=null,subtitle= jsonData.picdata[i].subtitle });
                     }
                 }
             }
         }
-        // The camera cell is always appended last on load and uses picnames as its pending file
-        // name.
-        _data.Add(new PlayerData() { posindex = _data.Count, picname = picnames, texSst=imgcam, t =false,DvalueFrames=0,subtitle="",isclip=false});
+        // The camera cell is always appended last on load; its name is -1, as in TakePhotos, so the
+        // saved timeline never names an existing picture with it.
+        _data.Add(new PlayerData() { posindex = _data.Count, picname = -1, texSst=imgcam, t =false,DvalueFrames=0,subtitle="",isclip=false});
         // _data is never empty here because the camera cell was just added.
         uisoundset.DisplaySoundtxt(_data[0]);
         ShareData.shotindex = _data.Count - 1;
@@ -477,7 +477,7 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
         {
             PlayerData p = new PlayerData();
             p.posindex = ShareData.shotindex;
-            p.picname = picnames;
+            p.picname = -1;
             p.texSst = imgcam;
             p.t = false;
             _data.Insert(ShareData.onechoicenum, p);
@@ -531,10 +531,8 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
             recordcopydata.Add(new PlayerData { texSst = _data[i].texSst,picname= _data[i].picname });
 
         }
-        // The tip count is written before camera cells are dropped, so it can be one higher than
-        // what gets pasted.
-        Uipiceditor.pasteTip.text = recordcopydata.Count.ToString();
         recordcopydata.RemoveAll(recordcopydata => recordcopydata.texSst == imgcam);
+        Uipiceditor.pasteTip.text = recordcopydata.Count.ToString();
     }
     public void Pastepic()
     {
@@ -555,6 +553,7 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
     }
     public void CutPic()
     {
+        RecordCommand();
         recordcopydata.Clear();
         CompareMaxMin();
         // Always removes at the range start, since each removal shifts the next frame down; a
@@ -601,7 +600,7 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
         _data.RemoveAll(PlayerData => PlayerData.texSst == imgcam);
         PlayerData p = new PlayerData();
         p.posindex = ShareData.shotindex;
-        p.picname = picnames;
+        p.picname = -1;
         p.texSst = imgcam;
         p.t = false;
         if (cellindexmid < ShareData.shotindex)

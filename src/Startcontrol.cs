@@ -265,8 +265,8 @@ public class Startcontrol : MonoBehaviour, IEnhancedScrollerDelegate
 
 
     /// <summary>
-    /// Adds an existing folder as a project only if it holds the frame-sequence JSON; size and fps
-    /// get fixed defaults of 1920x1080 at 12 fps.
+    /// Adds an existing folder as a project only if it holds the frame-sequence JSON; size, fps and
+    /// compression get fixed defaults of 1920x1080 at 12 fps, compression 1.
     /// </summary>
     public void Openfile()
     {
@@ -281,6 +281,7 @@ public class Startcontrol : MonoBehaviour, IEnhancedScrollerDelegate
             my_ProjectData.propath = path;
             my_ProjectData.width = 1920;
             my_ProjectData.height = 1080;
+            my_ProjectData.compresstimes = 1;
 
 
 

@@ -59,11 +59,12 @@ public class Uisetting : MonoBehaviour
         {
             if (Input.GetKeyDown(KeyCode.J))
             {
-                // The chroma key component is turned off and the project is saved before the start
-                // scene (index 0) is loaded.
+                // The chroma key component is turned off and the project and its timeline are saved
+                // before the start scene (index 0) is loaded.
                 ucks.enabled = false;
                 GameManager.myprojectdata.recenttime = DateTime.Now.ToString();
                 Startcontrol._instance.WriteProjectJson();
+                PlayerScrollerController._instance.SaveList();
                 SceneManager.LoadScene(0);
             }
         }

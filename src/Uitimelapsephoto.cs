@@ -43,19 +43,20 @@ public class Uitimelapsephoto : MonoBehaviour
     /// <param name="timelapse"></param>
     public void TimeLapseTakephoto(float t, float timelapse)
     {
-        // A second click stops the series at once by running the close routine with zero delay.
+        // A second click stops the series at once by running the close routine.
         if (yssy)
         {
             //关闭间隔拍照
-            StartCoroutine(CloseTimeLapse(0));
+            CloseTimeLapse();
         }
         else
         {
             //开始间隔拍照
             starttimelapse.image.sprite = stopimg;
-            // The series stops itself after t seconds. The first photo is taken right away and
-            // then one every timelapse seconds.
-            StartCoroutine(CloseTimeLapse(t));
+            // The series stops itself after t seconds, by Invoke, which goes on while the panel is
+            // hidden as a coroutine would not. The first photo is taken right away and then one
+            // every timelapse seconds.
+            Invoke("CloseTimeLapse", t);
             this.InvokeRepeating("Cfpaizhao", 0, timelapse);
             yssy = true;
         }
@@ -64,11 +65,8 @@ public class Uitimelapsephoto : MonoBehaviour
     /// <summary>
     /// 关闭时间间隔
     /// </summary>
-    /// <param name="t"></param>
-    /// <returns></returns>
-    IEnumerator CloseTimeLapse(float t)
+    void CloseTimeLapse()
     {
-        yield return new WaitForSeconds(t);
         CancelInvoke("Cfpaizhao");
         yssy = false;
         starttimelapse.image.sprite = startimg;
@@ -95,6 +93,6 @@ public class Uitimelapsephoto : MonoBehaviour
     /// </summary>
     public void TimeLapsePhoto()
     {
-
+        Cfpaizhao();
     }
 }

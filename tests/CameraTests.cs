@@ -66,12 +66,14 @@ public class CameraTests
         using (var s = new Session())
         {
             s.Do("set inputname film", "set dropCanvas 1", "set dropCompressTimes 4", "click creatok", "wait 0.5");
-            s.Do("click btntimelapse", "set inpt 1.2", "set inptimelapse 0.5", "click startTL", "wait 3");
+            s.Do("click btntimelapse", "set inpt 1.2", "set inptimelapse 0.5", "click startTL", "key S", "wait 3", "key I");
             Assert.Equal(new[] { 0, 1, 2, -1 }, Session.Timeline());
             s.Do("click startTL", "wait 0.1", "click startTL");
             Assert.Equal(5, Session.Timeline().Count);
             s.Do("wait 1");
             Assert.Equal(5, Session.Timeline().Count);
+            s.Do("key LeftControl+L");
+            Assert.Equal(6, Session.Timeline().Count);
         }
     }
 
@@ -82,7 +84,10 @@ public class CameraTests
         {
             s.CreateProject("film");
             Uckcontrol keying = Session.Obj("uikeying").GetComponent<Uckcontrol>();
-            s.Do("key K", "set sliderRgb 0.25", "set sliderHue 0.5", "set sliderOp 0.75", "set sliderEdgeshar 0.1");
+            s.Do("key LeftControl+K");
+            Assert.Equal(0.66f, Uck().Range);
+            Assert.Equal(1f, Uck().opacity);
+            s.Do("key LeftControl+K", "key K", "set sliderRgb 0.25", "set sliderHue 0.5", "set sliderOp 0.75", "set sliderEdgeshar 0.1");
             Assert.Equal(0.25f, Uck().Range);
             Assert.Equal(0.5f, Uck().HueRange);
             Assert.Equal(0.75f, Uck().opacity);

@@ -46,6 +46,7 @@ public class DialogTests
             Assert.Equal(project, added.propath);
             Assert.Equal(1920, added.width);
             Assert.Equal(12, added.fps);
+            Assert.Equal(1, added.compresstimes);
         }
     }
 
@@ -79,6 +80,8 @@ public class DialogTests
             Assert.Equal(new[] { 0, 2, 1, -1 }, Session.Timeline());
             Assert.Equal(30, PlayerScrollerController._instance._data[1].texSst.width);
             Assert.True(File.Exists(s.SaveFolder + "/film0/预览图/2.jpg"));
+            s.Do("click btnsetup", "key LeftControl+J", "wait 0.2", "click 0/OpenProject", "wait 0.5");
+            Assert.Equal(new[] { 0, 2, 1, -1 }, Session.Timeline());
 
             s.Do("key End", "key Return");
             var pic = new Texture2D(2, 2);

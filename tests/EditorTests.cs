@@ -25,6 +25,7 @@ public class EditorTests
             foreach (string folder in new[] { "拍摄图", "预览图", "序列图", "录音" })
                 Assert.True(Directory.Exists(s.SaveFolder + "/film0/" + folder));
             Assert.Equal(new[] { 0, 1, 3, -1 }, Session.Timeline());
+            Assert.Equal("2", Session.Text("Container/2/textposindex"));
             Assert.Equal("12", Session.Text("fps"));
             Assert.Equal("0/3", Session.Text("current frame"));
             Assert.Equal("0.00/0.25", Session.Text("currenttime"));
@@ -94,7 +95,7 @@ public class EditorTests
             Assert.Equal("2", Session.Text("粘贴提示"));
             s.Do("key DownArrow", "click 粘贴");
             Assert.Equal(new[] { 0, 1, 2, 1, 2, 3, -1 }, Session.Timeline());
-            Assert.Equal("0,1,2,1,2,3,4", s.SavedTimeline());
+            Assert.Equal("0,1,2,1,2,3,-1", s.SavedTimeline());
             Assert.Equal("", Session.Text("粘贴提示"));
 
             s.Do("key LeftControl+Z");
@@ -105,13 +106,17 @@ public class EditorTests
             s.Do("key Escape", "key Keypad2", "key Keypad7");
             Assert.Equal(new[] { 2, 3, -1 }, Session.Timeline());
             Assert.Equal("2", Session.Text("粘贴提示"));
-            s.Do("key Keypad9");
+            s.Do("key LeftControl+Z");
             Assert.Equal(new[] { 1, 0, 2, 3, -1 }, Session.Timeline());
+            s.Do("key Keypad9");
+            Assert.Equal(new[] { 1, 0, 1, 0, 2, 3, -1 }, Session.Timeline());
 
             s.Do("key Keypad5", "key Escape", "key UpArrow", "click 删除");
-            Assert.Equal(new[] { 1, 0, 2, -1 }, Session.Timeline());
-            Assert.Equal("1,0,2,4", s.SavedTimeline());
-            s.Do("key Keypad8", "click 清空");
+            Assert.Equal(new[] { 1, 0, 1, 0, 2, -1 }, Session.Timeline());
+            Assert.Equal("1,0,1,0,2,-1", s.SavedTimeline());
+            s.Do("key Escape", "key UpArrow", "key Keypad8");
+            Assert.Equal("1", Session.Text("粘贴提示"));
+            s.Do("click 清空");
             Assert.Equal("", Session.Text("粘贴提示"));
         }
     }
@@ -147,6 +152,10 @@ public class EditorTests
             s.Do("click btnycp");
             Assert.True(Session.Shown("ycpimg"));
             Assert.Same(PlayerScrollerController._instance._data[1].texSst, Session.Obj("ycpimg").GetComponent<RawImage>().texture);
+            s.Do("key Equals", "key Backspace", "key Backspace", "click btnycp", "key End");
+            Assert.Empty(Engine.Errors);
+            Assert.Equal("imgalpzero", Session.Obj("ycpimg").GetComponent<RawImage>().texture.name);
+            Assert.Equal("0/0", Session.Text("current frame"));
             s.Do("key Equals");
             Assert.False(Session.Shown("ycpimg"));
         }
