@@ -74,7 +74,8 @@ public class SubtitleBlock
         float fps = GameManager.myprojectdata.fps;
         float time = index / fps;
         int sec = (int)time;
-        int milsec =(int)((time-sec)*1000);
+        // Rounded to the nearest millisecond, as a float such as 1.3 is held as 1.2999999.
+        int milsec =(int)Mathf.Round((time-sec)*1000);
         string strtime = new TimeSpan(0, 0, sec)+","+ milsec.ToString("D3");
         return strtime;
     }

@@ -354,10 +354,10 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
         uisoundset.DisplaySoundtxt(_data[0]);
         ShareData.shotindex = _data.Count - 1;
         
-        // The delegate is set only after the list is built, so the scroller's first query sees the
-        // full list.
-        myScroller.Delegate = this;
         Roloadaudio();
+        // The delegate is set only after the list is built and its missing sounds cleared, so the
+        // scroller's first query sees the full list with the right clip marks.
+        myScroller.Delegate = this;
     }
     /// <summary>
     /// Queues an async WAV load for each clip frame, and clears the flag where the file is gone so

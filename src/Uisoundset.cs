@@ -79,8 +79,8 @@ public class Uisoundset : MonoBehaviour
         btndelet.onClick.AddListener(
             () =>
         {
-            // audiopath comes from the last DisplaySoundtxt call that had a clip, so the file
-            // deleted belongs to that frame.
+            // audiopath is the file of the frame last shown with a clip by DisplaySoundtxt or given
+            // one by import.
             if (File.Exists(audiopath))
             {
                 File.Delete(audiopath);
@@ -271,6 +271,7 @@ public class Uisoundset : MonoBehaviour
     {
         btnrecord.interactable = false;
         t--;
+        txttips.text = t.ToString();
         if (t == 0)
         {
             StartRecording();
@@ -284,7 +285,6 @@ public class Uisoundset : MonoBehaviour
             btnrecord.interactable = true;
             CancelInvoke("Tipsthreesec");
         }
-        txttips.text = t.ToString();
     }
 
     /// <summary>
@@ -405,8 +405,10 @@ public class Uisoundset : MonoBehaviour
                 btnplayaudio.interactable = true;
                 btnAsr.interactable = true;
                 // The imported file is copied over the frame's recording path, replacing any file
-                // already there.
-                new FileInfo(url).CopyTo(GameManager.recordpath + "/" + myplayerdata.picname.ToString() + ".wav", true);
+                // already there, and the cells are redrawn to show its clip mark.
+                audiopath = GameManager.recordpath + "/" + myplayerdata.picname.ToString() + ".wav";
+                new FileInfo(url).CopyTo(audiopath, true);
+                PlayerScrollerController._instance.myScroller.RefreshActiveCellViews();
             }
         }
     }

@@ -33,9 +33,11 @@ public class SoundTests
             s.Do("wait 1");
             Assert.Equal("1", Session.Text("txttips"));
             s.Do("wait 1.1");
+            Assert.Equal("开始", Session.Text("txttips"));
             Assert.True(Uisoundset.isRecording);
             Assert.True(Session.Obj("PlayControl").GetComponent<Uiplaycontrol>().isplaying);
             s.Do("wait 1.4");
+            Assert.True(string.IsNullOrEmpty(Session.Text("txttips")));
             int reached = PlayerScrollerController.cellindexmid;
             s.Do("click record");
             Assert.False(Uisoundset.isRecording);
@@ -75,19 +77,26 @@ public class SoundTests
         using (var s = new Session())
         {
             s.OpenProjectWithFrames(3);
-            s.Answers.Enqueue(Tone(s));
-            s.Do("key DownArrow", "key R", "click import", "wait 0.1");
+            File.Copy(Tone(s), s.SaveFolder + "/film0/录音/2.wav");
+            Frame(2).isclip = true;
+            string speech = Path.Combine(s.Folder, "hello.wav");
+            System.Diagnostics.Process.Start("espeak-ng", "-v en-us+m1 -s 150 -w \"" + speech + "\" \"hello world\"").WaitForExit();
+            s.Answers.Enqueue(speech);
+            s.Do("key DownArrow", "key DownArrow", "key R", "key UpArrow", "click import", "wait 0.1");
             Assert.True(Frame(1).isclip);
-            Assert.Equal(24000, Frame(1).clip.samples);
+            Assert.NotNull(Frame(1).clip);
+            Assert.True(Session.Shown("Container/1/imgclip"));
             Assert.True(File.Exists(s.SaveFolder + "/film0/录音/1.wav"));
 
             s.Do("click btnAsr");
             Assert.Equal("转换成功", Session.Text("btnAsr/Text"));
-            Assert.Equal(Speech.Asr(s.SaveFolder + "/film0/录音/1.wav").Replace("。", ""), Frame(1).subtitle);
+            Assert.Equal("hello world", Frame(1).subtitle);
 
-            File.WriteAllText(s.SaveFolder + "/film0/录音/2.wav", "not a sound");
-            Frame(2).isclip = true;
-            s.Do("click btnplaycontrol", "key DownArrow", "key R", "click btnAsr");
+            s.Do("click delet");
+            Assert.False(File.Exists(s.SaveFolder + "/film0/录音/1.wav"));
+            Assert.True(File.Exists(s.SaveFolder + "/film0/录音/2.wav"));
+
+            s.Do("key DownArrow", "click btnAsr");
             Assert.Equal("转换失败", Session.Text("btnAsr/Text"));
         }
     }
@@ -120,6 +129,9 @@ public class SoundTests
 
             s.Do("click ExportSrtMethos");
             Assert.Equal(new[] { "1", "00:00:00,083-->00:00:00,250", "hello", "" }, File.ReadAllLines(s.SaveFolder + "/film0/film.txt"));
+
+            s.Do("click btnsetup", "set inputfps 10", "key Home", "key DownArrow", "key R", "click btnOpenSubpage", "set toeditTxt 18", "click btneditSUbOk", "click btnpublish", "click ExportSrtMethos");
+            Assert.Equal("00:00:00,100-->00:00:01,800", File.ReadAllLines(s.SaveFolder + "/film0/film.txt")[1]);
         }
     }
 
@@ -136,6 +148,7 @@ public class SoundTests
             s.Do("click btnsetup", "key LeftControl+J", "wait 0.2", "click 0/OpenProject", "wait 0.5");
             Assert.Equal(24000, Frame(0).clip.samples);
             Assert.False(Frame(2).isclip);
+            Assert.False(Session.Shown("Container/2/imgclip"));
         }
     }
 }

@@ -50,6 +50,8 @@ public class UploadTests : IDisposable
             Assert.StartsWith("film_dir_", Path.GetFileName(stored));
             Assert.Equal(video, File.ReadAllBytes(stored));
             Assert.Equal("film", File.ReadAllText(form + "/film_title"));
+            Assert.Equal("2", File.ReadAllText(form + "/photoNumber"));
+            Assert.Equal("0.17", File.ReadAllText(form + "/duration"));
             Assert.Equal(File.ReadAllBytes(s.SaveFolder + "/film0/拍摄图/1.jpg"), File.ReadAllBytes(form + "/Onepic.jpg"));
 
             s.Do("click openurl");

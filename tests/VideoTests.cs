@@ -42,6 +42,11 @@ public class VideoTests
             Assert.Equal("video\naudio", Probe(project + "/film.mp4", "stream=codec_type").Replace("\r", ""));
             Assert.Equal("3", Probe(project + "/film.mp4", "stream=nb_frames").Split('\n')[0]);
             Assert.Equal(new[] { 0, 2, 1, -1 }, Session.Timeline());
+
+            s.Do("key Backspace", "click Copymovepic");
+            Session.WaitFor(() => slider.value == 2);
+            s.Do("wait 0.1");
+            Assert.Equal("2", Probe(project + "/film.mp4", "stream=nb_frames").Split('\n')[0]);
         }
     }
 

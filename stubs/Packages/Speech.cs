@@ -1,6 +1,6 @@
 // Stand-in for the speech-recognition service behind Speech.Asr, which can't be had: the WAV is
 // converted to 16 kHz mono by Debian's ffmpeg and handed to Debian's pocketsphinx with its en-us
-// model. Returns the text it hears, or null where it fails.
+// model. Returns the text it hears, or null where it fails or hears nothing.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -16,7 +16,8 @@ public static class Speech
                 return null;
             if (Run("pocketsphinx_continuous", "-infile \"" + temp + "\" -logfn /dev/null", out string text) != 0)
                 return null;
-            return string.Join(" ", text.Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries)).Trim();
+            string heard = string.Join(" ", text.Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries)).Trim();
+            return heard.Length > 0 ? heard : null;
         }
         catch (Exception)
         {

@@ -33,6 +33,12 @@ namespace FFmpeg.Demo
             PlayerScrollerController._instance._data.RemoveAll(b => b.texSst == PlayerScrollerController._instance.imgcam);
             myslider.maxValue = PlayerScrollerController._instance._data.Count;
             myslider.value = 0;
+            // The numbered pictures of an earlier, longer film are removed, so that %05d takes
+            // this film's alone.
+            foreach (string old in Directory.GetFiles(GameManager.imgffpath, "?????.jpg"))
+            {
+                File.Delete(old);
+            }
             for (int i = 0; i < PlayerScrollerController._instance._data.Count; i++)
             {
                 string oldpath = GameManager.photopath + "/" + PlayerScrollerController._instance._data[i].picname.ToString() + ".jpg";
@@ -48,7 +54,7 @@ namespace FFmpeg.Demo
                 yield return new WaitForEndOfFrame();
             }
             myslider.gameObject.SetActive(false);
-            PlayerScrollerController._instance._data.Add(new PlayerData() { posindex = PlayerScrollerController._instance._data.Count, picname = GameManager.picnames, texSst = PlayerScrollerController._instance.imgcam, t = false, isclip = false });
+            PlayerScrollerController._instance._data.Add(new PlayerData() { posindex = PlayerScrollerController._instance._data.Count, picname = -1, texSst = PlayerScrollerController._instance.imgcam, t = false, isclip = false });
             CreatVideo();
         }
         public void CreatVideo()
