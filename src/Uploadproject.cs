@@ -143,9 +143,10 @@ public class Uploadproject : MonoBehaviour
         fm.AddField("film_title", GameManager.myprojectdata.proname);
         fm.AddField("director", GameManager.myprojectdata.director);
         // The list holds the camera cell beside the photos, so it is not counted.
-        fm.AddField("photoNumber", (PlayerScrollerController._instance._data.Count - 1).ToString());
+        int photos = PlayerScrollerController._instance._data.Count - 1;
+        fm.AddField("photoNumber", photos.ToString());
         // 照片数量/每秒12幅
-        fm.AddField("duration", ((PlayerScrollerController._instance._data.Count - 1) / 12f).ToString("F2"));
+        fm.AddField("duration", (photos / 12f).ToString("F2"));
         // This address must use the same bucket, region and objectName as the PutObject call.
         fm.AddField("photoVideo", "https://example-bucket.oss-cn-beijing.aliyuncs.com/" + objectName);
         
