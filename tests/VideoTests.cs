@@ -30,7 +30,7 @@ public class VideoTests
             string project = s.SaveFolder + "/film0";
             File.WriteAllText(project + "/film.mp4", "old");
             SavWav.Save(project + "/film.wav", AudioClip.Create("s", 48000, 1, 48000, false));
-            s.Do("key DownArrow", "key V", "key DownArrow", "click 翻转");
+            s.Do("key DownArrow", "key V", "key DownArrow", "click 翻转", "key UpArrow", "click insertCamera");
             ProgressView view = Session.Obj("ProgressView").GetComponent<ProgressView>();
             s.Do("click btnpublish", "click Copymovepic");
             Slider slider = Session.Obj("Copyslider").GetComponent<Slider>();
@@ -41,12 +41,14 @@ public class VideoTests
             Assert.Equal(File.ReadAllBytes(project + "/拍摄图/2.jpg"), File.ReadAllBytes(project + "/序列图/00001.jpg"));
             Assert.Equal("video\naudio", Probe(project + "/film.mp4", "stream=codec_type").Replace("\r", ""));
             Assert.Equal("3", Probe(project + "/film.mp4", "stream=nb_frames").Split('\n')[0]);
-            Assert.Equal(new[] { 0, 2, 1, -1 }, Session.Timeline());
+            Assert.Equal(new[] { 0, -1, 2, 1 }, Session.Timeline());
+            s.Do("key Return", "key Return");
+            Assert.Equal(new[] { 0, 3, -1, 2, 1 }, Session.Timeline());
 
             s.Do("key Backspace", "click Copymovepic");
-            Session.WaitFor(() => slider.value == 2);
+            Session.WaitFor(() => slider.value == 3);
             s.Do("wait 0.1");
-            Assert.Equal("2", Probe(project + "/film.mp4", "stream=nb_frames").Split('\n')[0]);
+            Assert.Equal("3", Probe(project + "/film.mp4", "stream=nb_frames").Split('\n')[0]);
         }
     }
 

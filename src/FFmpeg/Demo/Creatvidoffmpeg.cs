@@ -29,7 +29,7 @@ namespace FFmpeg.Demo
         IEnumerator CopyMovePic(UnityEngine.UI.Slider myslider)
         {
             // Drop the camera entry first so slider max and frame numbers count photos only; it is
-            // re-added after copying.
+            // re-added where it stood after copying.
             PlayerScrollerController._instance._data.RemoveAll(b => b.texSst == PlayerScrollerController._instance.imgcam);
             myslider.maxValue = PlayerScrollerController._instance._data.Count;
             myslider.value = 0;
@@ -54,7 +54,7 @@ namespace FFmpeg.Demo
                 yield return new WaitForEndOfFrame();
             }
             myslider.gameObject.SetActive(false);
-            PlayerScrollerController._instance._data.Add(new PlayerData() { posindex = PlayerScrollerController._instance._data.Count, picname = -1, texSst = PlayerScrollerController._instance.imgcam, t = false, isclip = false });
+            PlayerScrollerController._instance._data.Insert(ShareData.shotindex, new PlayerData() { posindex = ShareData.shotindex, picname = -1, texSst = PlayerScrollerController._instance.imgcam, t = false, isclip = false });
             CreatVideo();
         }
         public void CreatVideo()
