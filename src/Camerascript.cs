@@ -67,12 +67,15 @@ public class Camerascript : MonoBehaviour
 
             selfie.ReadPixels(new Rect(0, 0, selfie.width, selfie.height), 0, 0);
 
+            Destroy(tex);
             tex = selfie;
             RenderTexture.active = currentActiveRT;
         }
         else
         {
-            tex.SetPixels(uck.webCamTexture.GetPixels());
+            // A camera picture larger than the project is cut to the project's size about its
+            // centre.
+            tex.SetPixels(uck.webCamTexture.GetPixels((uck.webCamTexture.width - tex.width) / 2, (uck.webCamTexture.height - tex.height) / 2, tex.width, tex.height));
             tex.Apply();
         }
         //放大的细节图 保存

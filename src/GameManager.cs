@@ -271,6 +271,6 @@ public class GameManager : MonoBehaviour
     {
         texcurframe.text = currentframe + "/" +(PlayerScrollerController._instance._data.Count-1);
        
-        txtcurtime.text = (currentframe / 12f).ToString("f2") + "/" + ((PlayerScrollerController._instance._data.Count-1) / 12f).ToString("f2");
+        txtcurtime.text = (currentframe / myprojectdata.fps).ToString("f2") + "/" + ((PlayerScrollerController._instance._data.Count-1) / myprojectdata.fps).ToString("f2");
     }
 }

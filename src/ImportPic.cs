@@ -66,7 +66,8 @@ public class ImportPic : MonoBehaviour
             string pathPart = paths[0];
             for (int i = 1; i < paths.Length; i++)
             {
-                resultPaths[i - 1] = pathPart + paths[i];
+                // The first part is the folder; each file name is joined to it as a path.
+                resultPaths[i - 1] = Path.Combine(pathPart, paths[i]);
             }
             return resultPaths;
         }

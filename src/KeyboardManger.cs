@@ -30,9 +30,8 @@ public class KeyboardManger : MonoBehaviour
         {
             return;
         }
-        // The left Control must be held, but the right Control only counts on the frame it goes
-        // down.
-        if (Input.GetKey(KeyCode.LeftControl) || Input.GetKeyDown(KeyCode.RightControl))
+        // Either Control key must be held.
+        if (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl))
         {
             if(Input.GetKeyDown(KeyCode.X))
             {

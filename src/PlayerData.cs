@@ -372,7 +372,7 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
                 string recordpathone = recordpath + "/" + _data[i].picname + ".wav";
                 if (File.Exists(recordpathone))
                 {
-                    StartCoroutine(Roload(recordpathone, i));
+                    StartCoroutine(Roload(recordpathone, _data[i]));
                 }
                 else
                 {
@@ -382,10 +382,10 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
         }
     }
     /// <summary>
-    /// Index i is captured when the request starts; an edit to _data before it finishes puts the
-    /// clip on whatever frame is then at i.
+    /// The frame is captured when the request starts, so the clip reaches it wherever edits to
+    /// _data have moved it before the request finishes.
     /// </summary>
-    IEnumerator Roload(string url, int i)
+    IEnumerator Roload(string url, PlayerData frame)
     {
         using (UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip(url, AudioType.WAV))
         {
@@ -398,7 +398,7 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
             {
                
                 AudioClip myClip = DownloadHandlerAudioClip.GetContent(www);
-                _data[i].clip = myClip;
+                frame.clip = myClip;
 
             }
 

@@ -137,10 +137,10 @@ public class Startcontrol : MonoBehaviour, IEnhancedScrollerDelegate
         // Throws if the fps field is not an integer.
         my_ProjectData.fps = int.Parse(inputfps.text);
         my_ProjectData.piclength = 0;
-        my_ProjectData.copytimes = 0;
-        // The trailing 0 is the copy count, matching the name-plus-count folder scheme used by
-        // copies.
-        my_ProjectData.propath = winAndropropath + "/" + inputname.text + 0;
+        // The copy count is 0 for a new name, else one past the highest of the projects with this
+        // name, matching the name-plus-count folder scheme used by copies.
+        my_ProjectData.copytimes = prodata.Where(p => p.proname == inputname.text).Select(p => p.copytimes + 1).DefaultIfEmpty(0).Max();
+        my_ProjectData.propath = winAndropropath + "/" + inputname.text + my_ProjectData.copytimes;
         if (!Directory.Exists(my_ProjectData.propath))
         {
             Directory.CreateDirectory(my_ProjectData.propath);
@@ -328,8 +328,8 @@ public class Startcontrol : MonoBehaviour, IEnhancedScrollerDelegate
     }
 
     /// <summary>
-    /// The copy count is how many entries share the name, e.g. two existing "a" entries give count
-    /// 2 and folder "a2". The copy goes to the top of the list.
+    /// The copy count is one past the highest of the entries that share the name, e.g. "a" entries
+    /// with counts 0 and 2 give count 3 and folder "a3". The copy goes to the top of the list.
     /// </summary>
     public void Copyproject(ProjectData data)
     {
@@ -337,10 +337,15 @@ public class Startcontrol : MonoBehaviour, IEnhancedScrollerDelegate
         {
             proname = data.proname,
 
-            copytimes = prodata.FindAll(p => p.proname == data.proname).Count,
+            copytimes = prodata.FindAll(p => p.proname == data.proname).Max(p => p.copytimes) + 1,
         };
-        // Size, compression and font are not carried over to the copy.
+        // Size, compression, font and frame count are carried over to the copy.
         my_ProjectData.propath = winAndropropath + "/" + my_ProjectData.proname + my_ProjectData.copytimes;
+        my_ProjectData.width = data.width;
+        my_ProjectData.height = data.height;
+        my_ProjectData.compresstimes = data.compresstimes;
+        my_ProjectData.fontName = data.fontName;
+        my_ProjectData.piclength = data.piclength;
         my_ProjectData.director = data.director;
         my_ProjectData.recenttime = System.DateTime.Now.ToString();
         my_ProjectData.fps = data.fps;
@@ -421,6 +426,8 @@ public class Startcontrol : MonoBehaviour, IEnhancedScrollerDelegate
         WindowsExplorer.SHGetPathFromIDList(pIDList, charr);
         string path = new string(charr);
         path = path.Substring(0, path.IndexOf('\0'));
+        // The item list is the caller's to free.
+        Marshal.FreeCoTaskMem(pIDList);
 
         if (Directory.Exists(path))
             return path;

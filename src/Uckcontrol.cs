@@ -96,6 +96,9 @@ public class Uckcontrol : MonoBehaviour
         Vector2 mp = Input.mousePosition;
         int mpx = (int)mp.x;
         int mpy = (int)mp.y;
+        // The grab of the last pick is let go before the next is made.
+        if (m_textrue != null)
+            Destroy(m_textrue);
         // Mouse and ReadPixels coordinates both start at the bottom-left, so the truncated mouse
         // position indexes the grab directly. For example, a click at (400.7, 300.2) samples pixel
         // (400, 300).

@@ -166,6 +166,7 @@ public class Uiplaycontrol : MonoBehaviour
             recordstartframe = framindexone;
             //前面两个是延迟播放时间
             InvokeRepeating("TakeVideoForward", 0.1f, 1f / GameManager.myprojectdata.fps);
+            isplaying = true;
             btnplay.image.sprite = pauseimg;
         }
     }
@@ -175,8 +176,7 @@ public class Uiplaycontrol : MonoBehaviour
     public void TakeVideoForward()
     {
 
-        // isplaying becomes true only on the first tick, so for the first 0.1 s a second click
-        // still takes the start branch.
+        // isplaying is already true from Contronplay, which started the run.
         isplaying = true;
         // If the start is past the end, the two bounds are swapped so the run still moves forward.
         if (framindexone > framindextwo)

@@ -104,13 +104,22 @@ public class Uisetting : MonoBehaviour
         //保存标题
         if (GameManager.myprojectdata.proname != inputtitle.text)
         {
+            string oldname = GameManager.myprojectdata.proname;
             GameManager.myprojectdata.proname = inputtitle.text;
             // The folder is renamed as title plus copytimes, and propath is then changed to match.
-            // Directory.Move throws if the target folder already exists.
-            Directory.Move(GameManager.myprojectdata.propath, Startcontrol.winAndropropath + "/" + GameManager.myprojectdata.proname + GameManager.myprojectdata.copytimes);
-            GameManager.myprojectdata.propath = Startcontrol.winAndropropath + "/" + GameManager.myprojectdata.proname + GameManager.myprojectdata.copytimes;
-            // The timeline is saved after this, into the moved folder.
-            GameManager.jsonpath = GameManager.myprojectdata.propath + "/项目序列.json";
+            // Where the folder can't be moved (the target exists, or the title is no folder name),
+            // the project keeps its old title and folder, and is still saved.
+            try
+            {
+                Directory.Move(GameManager.myprojectdata.propath, Startcontrol.winAndropropath + "/" + GameManager.myprojectdata.proname + GameManager.myprojectdata.copytimes);
+                GameManager.myprojectdata.propath = Startcontrol.winAndropropath + "/" + GameManager.myprojectdata.proname + GameManager.myprojectdata.copytimes;
+                // The timeline is saved after this, into the moved folder.
+                GameManager.jsonpath = GameManager.myprojectdata.propath + "/项目序列.json";
+            }
+            catch (IOException)
+            {
+                GameManager.myprojectdata.proname = oldname;
+            }
         }
         GameManager.myprojectdata.recenttime = DateTime.Now.ToString();
         Startcontrol._instance.WriteProjectJson();

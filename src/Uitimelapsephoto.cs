@@ -43,10 +43,12 @@ public class Uitimelapsephoto : MonoBehaviour
     /// <param name="timelapse"></param>
     public void TimeLapseTakephoto(float t, float timelapse)
     {
-        // A second click stops the series at once by running the close routine.
+        // A second click stops the series at once by running the close routine, and drops the
+        // series' own timed stop so that it can't end a later series.
         if (yssy)
         {
             //关闭间隔拍照
+            CancelInvoke("CloseTimeLapse");
             CloseTimeLapse();
         }
         else

@@ -74,6 +74,10 @@ public class CameraTests
             Assert.Equal(5, Session.Timeline().Count);
             s.Do("key LeftControl+L");
             Assert.Equal(6, Session.Timeline().Count);
+
+            // A series started after a stopped one runs its own time.
+            s.Do("click startTL", "wait 0.1", "click startTL", "set inpt 3", "click startTL", "wait 1.8");
+            Assert.Equal(11, Session.Timeline().Count);
         }
     }
 

@@ -116,6 +116,9 @@ public class DialogTests
             s.Answers.Enqueue(picture);
             s.Do("click ImportPic/Openfile");
             Assert.Contains(picture, Engine.Log);
+            s.Answers.Enqueue(s.Folder + " a.jpg b.jpg");
+            s.Do("click ImportPic/Openfile");
+            Assert.Contains(Path.Combine(s.Folder, "b.jpg"), Engine.Log);
 
             var frames = new System.Collections.Generic.List<PlayerData> { new PlayerData(), new PlayerData() };
             Session.Obj("ImportPic").GetComponent<ImportPic>().ImportPicData(picture, GameManager.myprojectdata, frames);

@@ -204,7 +204,15 @@ public class EditorTests
             Assert.Equal(24, GameManager.myprojectdata.fps);
             s.Do("click amcap", "key LeftShift+C");
             Assert.Equal(2, Engine.Log.Count(l => l == "OpenURL: " + Application.streamingAssetsPath + "/amcap.exe"));
-            s.Do("set inputtitle movie", "quit");
+            // A title whose folder is taken keeps the old title and folder, and the project is saved.
+            Directory.CreateDirectory(s.SaveFolder + "/taken0");
+            s.Do("set inputtitle taken", "quit");
+            Assert.True(File.Exists(s.SaveFolder + "/film0/项目序列.json"));
+            Assert.Equal("film", Startcontrol._instance.prodata.Single().proname);
+            Assert.Empty(Engine.Errors);
+
+            s.Restart();
+            s.Do("click 0/OpenProject", "wait 0.5", "click btnsetup", "set inputtitle movie", "quit");
             Assert.True(File.Exists(s.SaveFolder + "/movie0/项目序列.json"));
             Assert.Empty(Engine.Errors);
 

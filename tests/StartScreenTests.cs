@@ -51,6 +51,10 @@ public class StartScreenTests
             Assert.Equal(720, saved.height);
             Assert.Equal(24, saved.fps);
             Assert.Equal(Font.GetOSInstalledFontNames()[0], saved.fontName);
+
+            s.Do("click btnsetup", "key LeftControl+J", "wait 0.2");
+            s.CreateProject("film");
+            Assert.Equal(s.SaveFolder + "/film1", GameManager.myprojectdata.propath);
         }
     }
 
@@ -90,17 +94,25 @@ public class StartScreenTests
             Assert.Equal("film_副本1", Session.Text("ProjectList/0/proname"));
             Assert.True(File.Exists(s.SaveFolder + "/film1/拍摄图/1.jpg"));
 
-            s.Do("click 1/DeletProject");
+            // With copies 1 and 2, copy 1 deleted, the next copy is number 3.
+            s.Do("click 1/CopyProject", "click 1/DeletProject", "click 1/CopyProject");
+            Assert.Equal("film_副本3", Session.Text("ProjectList/0/proname"));
+            Assert.Equal("film_副本2", Session.Text("ProjectList/1/proname"));
+
+            s.Do("click 2/DeletProject");
             Assert.False(Directory.Exists(s.SaveFolder + "/film0"));
-            Assert.Single(Startcontrol._instance.prodata);
+            Assert.Equal(2, Startcontrol._instance.prodata.Count);
 
             s.Do("click 0/GoProjectpath", "click openSavepath");
-            Assert.Contains("OpenURL: " + s.SaveFolder + "/film1", Engine.Log);
+            Assert.Contains("OpenURL: " + s.SaveFolder + "/film3", Engine.Log);
             Assert.Contains("OpenURL: " + s.SaveFolder, Engine.Log);
 
-            s.Do("click 0/OpenProject", "wait 0.5");
-            Assert.Equal(s.SaveFolder + "/film1", GameManager.myprojectdata.propath);
-            Assert.Equal(new[] { 0, 1, -1 }, Session.Timeline());
+            s.Do("click 0/OpenProject", "wait 0.5", "key End", "key Return");
+            Assert.Equal(s.SaveFolder + "/film3", GameManager.myprojectdata.propath);
+            Assert.Equal(new[] { 0, 1, 2, -1 }, Session.Timeline());
+            var photo = new Texture2D(2, 2);
+            photo.LoadImage(File.ReadAllBytes(s.SaveFolder + "/film3/拍摄图/2.jpg"));
+            Assert.Equal(1920, photo.width);
         }
     }
 

@@ -186,9 +186,12 @@ namespace UnityEngine
             isPlaying = false;
         }
 
-        public Color[] GetPixels()
+        /// <summary>A block of the frame, which is blank.</summary>
+        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {
-            var result = new Color[width * height];
+            if (x < 0 || y < 0 || x + blockWidth > width || y + blockHeight > height)
+                throw new ArgumentException("Texture rectangle is out of bounds");
+            var result = new Color[blockWidth * blockHeight];
             for (int i = 0; i < result.Length; i++)
                 result[i] = Color.black;
             return result;

@@ -75,12 +75,13 @@ int GetSaveFileName(OpenFileName *ofn)
     return ask(ofn->title, ofn->file, ofn->maxFile);
 }
 
-/* The chosen folder stands for its item list until the next dialog. */
+/* A copy of the chosen folder stands for its item list, which the caller frees (CoTaskMemFree,
+ * free() here). */
 void *SHBrowseForFolder(OpenDialogDir *info)
 {
     if (!ask(info->lpszTitle, chosen, sizeof chosen))
         return 0;
-    return chosen;
+    return strdup(chosen);
 }
 
 /* The program hands a buffer of 2000 characters. */
