@@ -36,8 +36,8 @@ public class RecMicAudio : MonoBehaviour, IRecAudio
             float level = 0;
             for (int i = 0; i < sampleData; ++i)
             {
-                // level starts at 0, so only positive peaks count.
-                float wavePeak = samples[i];
+                // The peak is the largest swing either side of zero.
+                float wavePeak = Mathf.Abs(samples[i]);
 
                 if (level < wavePeak)
                 {

@@ -298,8 +298,8 @@ public class Uisoundset : MonoBehaviour
 
         recMicAudio.StartRecording();
         recordmidcell = PlayerScrollerController.cellindexmid;
-        // Both operands are ints, so the division truncates before Ceil. 30 frames at 12 fps gives
-        // 2 + 1 = 3 seconds until the automatic stop.
+        // fps is a float, so 30 frames at 12 fps gives Ceil(2.5) + 1 = 4 seconds until the
+        // automatic stop.
         int indexnumber = (int)Mathf.Ceil(PlayerScrollerController._instance._data.Count / GameManager.myprojectdata.fps) + 1;
         Invoke("Readyrecoding", indexnumber);
         isRecording = true;
@@ -356,10 +356,10 @@ public class Uisoundset : MonoBehaviour
         {
             string[] nbc = new string[] { "\0" };
             // With multi-select, the buffer holds the folder and then file names separated by
-            // nulls. Only the first name is joined to the folder.
+            // nulls. Only the first name is joined to the folder, so the loop ends after it.
             string[] pathbuff = ofn.file.Split(nbc, StringSplitOptions.RemoveEmptyEntries);
             string filepath = "";
-            for (int i = 0; i < pathbuff.Length; i++)
+            for (int i = 0; i < pathbuff.Length && i < 2; i++)
             {
                 filepath = pathbuff[0];
                 if (i == 1)

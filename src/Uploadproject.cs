@@ -103,20 +103,32 @@ public class Uploadproject : MonoBehaviour
         //上传视频文件
         yield return new WaitForEndOfFrame();
         print("开始上传");
-        try
+        // PutObject runs beside the frame loop, so the frames and the progress go on while it
+        // sends; its failure is met below when it has ended.
+        System.Threading.Tasks.Task put = System.Threading.Tasks.Task.Run(() =>
         {
             using (FileStream fs = File.Open(localFileName, FileMode.Open))
             {
                 PutObjectRequest putObjectRequest = new PutObjectRequest(bucketName, objectName, fs);
                 putObjectRequest.StreamTransferProgress += streamProgressCallback;
                 client.PutObject(putObjectRequest);
-                yield break;
             }
+        });
+        while (!put.IsCompleted)
+        {
+            yield return null;
+        }
+        try
+        {
+            put.GetAwaiter().GetResult();
+            yield break;
         }
         catch (Aliyun.OSS.Common.OssException ex)
         {
             print("上传败" + ex.Message);
             isprogress = false;
+            // A failure after the last byte was sent is not taken for success by Update.
+            progresscount = 0;
             myprocessview.Updateprogressimg(0, "上传失败");
         }
     }
@@ -145,10 +157,11 @@ public class Uploadproject : MonoBehaviour
         // The list holds the camera cell beside the photos, so it is not counted.
         int photos = PlayerScrollerController._instance._data.Count - 1;
         fm.AddField("photoNumber", photos.ToString());
-        // 照片数量/每秒12幅
-        fm.AddField("duration", (photos / 12f).ToString("F2"));
-        // This address must use the same bucket, region and objectName as the PutObject call.
-        fm.AddField("photoVideo", "https://example-bucket.oss-cn-beijing.aliyuncs.com/" + objectName);
+        // 照片数量/项目帧率
+        fm.AddField("duration", (photos / GameManager.myprojectdata.fps).ToString("F2"));
+        // This address must use the same bucket, region and objectName as the PutObject call; the
+        // name is escaped as a path, as the upload's address escapes it.
+        fm.AddField("photoVideo", "https://example-bucket.oss-cn-beijing.aliyuncs.com/" + System.Uri.EscapeDataString(objectName));
         
 
         fm.AddBinaryData("workphoto", bytes, "Onepic.jpg", "image/jpg");
@@ -160,7 +173,7 @@ public class Uploadproject : MonoBehaviour
         if (www.error != null)
         {
             print(www.error);
-            yield return null;
+            yield break;
         }
         print("上传项目资料成功");
 

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -42,8 +44,7 @@ public class UploadTests : IDisposable
             Assert.Equal("正在上传.....进度0%", Session.Text("Myprocessview/output"));
             Assert.False(Session.Shown("webcamraw"));
             string form = store + "/api.example/config/production_add";
-            Session.WaitFor(() => File.Exists(form + "/Onepic.jpg"));
-            s.Do("wait 0.1");
+            Session.WaitFor(() => File.Exists(form + "/Onepic.jpg") && Session.Text("Myprocessview/output") == "上传成功！");
             Assert.Equal("上传成功！", Session.Text("Myprocessview/output"));
             Assert.True(Session.Shown("btnok") && Session.Shown("openurl") && Session.Shown("urltxt"));
             string stored = Directory.GetFiles(store + "/example-bucket.oss-cn-beijing.aliyuncs.com").Single();
@@ -76,13 +77,29 @@ public class UploadTests : IDisposable
     }
 
     [Fact]
-    public void AFailedUploadEndsOnTheFailure()
+    public void AFailedUploadEndsOnTheFailureAndFramesGoOnWhileItWaits()
     {
         using (var s = new Session())
         {
             MakeVideo(s);
             server.Stop();
+            s.Do("click btnupload");
+            Session.WaitFor(() => Session.Text("Myprocessview/output") == "上传失败");
+            s.Do("wait 0.2");
+            Assert.Equal("上传失败", Session.Text("Myprocessview/output"));
+
+            // A server that takes the video and never answers: the frames go on meanwhile, and
+            // when it goes away the upload ends on the failure, even with every byte sent.
+            var silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port);
+            File.WriteAllBytes(s.SaveFolder + "/film0/film.mp4", new byte[1000]);
             s.Do("click btnupload", "wait 0.2");
+            Assert.NotEqual("上传失败", Session.Text("Myprocessview/output"));
+            System.Threading.Thread.Sleep(500);
+            silent.Stop();
+            Session.WaitFor(() => Session.Text("Myprocessview/output") == "上传失败");
+            s.Do("wait 0.2");
             Assert.Equal("上传失败", Session.Text("Myprocessview/output"));
         }
     }

@@ -30,7 +30,7 @@ public class VideoTests
             string project = s.SaveFolder + "/film0";
             File.WriteAllText(project + "/film.mp4", "old");
             SavWav.Save(project + "/film.wav", AudioClip.Create("s", 48000, 1, 48000, false));
-            s.Do("key DownArrow", "key V", "key DownArrow", "click 翻转", "key UpArrow", "click insertCamera");
+            s.Do("key DownArrow", "key V", "key DownArrow", "click 翻转", "key UpArrow", "click insertCamera", "click btnsetup", "set inputfps 24");
             ProgressView view = Session.Obj("ProgressView").GetComponent<ProgressView>();
             s.Do("click btnpublish", "click Copymovepic");
             Slider slider = Session.Obj("Copyslider").GetComponent<Slider>();
@@ -41,6 +41,7 @@ public class VideoTests
             Assert.Equal(File.ReadAllBytes(project + "/拍摄图/2.jpg"), File.ReadAllBytes(project + "/序列图/00001.jpg"));
             Assert.Equal("video\naudio", Probe(project + "/film.mp4", "stream=codec_type").Replace("\r", ""));
             Assert.Equal("3", Probe(project + "/film.mp4", "stream=nb_frames").Split('\n')[0]);
+            Assert.Equal("24/1", Probe(project + "/film.mp4", "stream=r_frame_rate").Split('\n')[0]);
             Assert.Equal(new[] { 0, -1, 2, 1 }, Session.Timeline());
             s.Do("key Return", "key Return");
             Assert.Equal(new[] { 0, 3, -1, 2, 1 }, Session.Timeline());

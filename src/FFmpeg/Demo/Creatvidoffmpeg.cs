@@ -39,15 +39,16 @@ namespace FFmpeg.Demo
             {
                 File.Delete(old);
             }
+            int copied = 0;
             for (int i = 0; i < PlayerScrollerController._instance._data.Count; i++)
             {
                 string oldpath = GameManager.photopath + "/" + PlayerScrollerController._instance._data[i].picname.ToString() + ".jpg";
                 if (File.Exists(oldpath))
                 {
                     FileInfo frwjson = new FileInfo(oldpath);
-                    // Index i names the frame, e.g. 7 gives 00007.jpg, matching %05d; a missing
-                    // photo leaves that number unused.
-                    frwjson.CopyTo(GameManager.imgffpath + "/" + i.ToString("00000") + ".jpg", true);
+                    // The photos are numbered as they are copied, e.g. the eighth gives 00007.jpg,
+                    // matching %05d; a missing photo is skipped without leaving a gap.
+                    frwjson.CopyTo(GameManager.imgffpath + "/" + (copied++).ToString("00000") + ".jpg", true);
                 }
                 // Advanced even for missing photos so the slider reaches its maximum.
                 myslider.value++;
@@ -60,6 +61,8 @@ namespace FFmpeg.Demo
         public void CreatVideo()
         {
             progresss.gameObject.SetActive(true);
+            // The film plays at the project's frame rate, as set when it is made.
+            config.fps = (int)GameManager.myprojectdata.fps;
             config.inputPath = GameManager.imgffpath + "/%05d.jpg";
             config.soundPath = GameManager.myprojectdata.propath + "/" + GameManager.myprojectdata.proname + ".wav";
             config.outputPath = GameManager.videopath;
