@@ -137,9 +137,9 @@ public class Startcontrol : MonoBehaviour, IEnhancedScrollerDelegate
         // Throws if the fps field is not an integer.
         my_ProjectData.fps = int.Parse(inputfps.text);
         my_ProjectData.piclength = 0;
-        // The copy count is 0 for a new name, else one past the highest of the projects with this
-        // name, matching the name-plus-count folder scheme used by copies.
-        my_ProjectData.copytimes = prodata.Where(p => p.proname == inputname.text).Select(p => p.copytimes + 1).DefaultIfEmpty(0).Max();
+        // The copy count follows the name-plus-count folder scheme used by copies, so a listed
+        // name gets a folder of its own.
+        my_ProjectData.copytimes = NextCopytimes(inputname.text);
         my_ProjectData.propath = winAndropropath + "/" + inputname.text + my_ProjectData.copytimes;
         if (!Directory.Exists(my_ProjectData.propath))
         {
@@ -328,8 +328,16 @@ public class Startcontrol : MonoBehaviour, IEnhancedScrollerDelegate
     }
 
     /// <summary>
-    /// The copy count is one past the highest of the entries that share the name, e.g. "a" entries
-    /// with counts 0 and 2 give count 3 and folder "a3". The copy goes to the top of the list.
+    /// One past the highest copy count of the entries with that name, or 0 when none has it, e.g.
+    /// "a" entries with counts 0 and 2 give 3 and folder "a3".
+    /// </summary>
+    int NextCopytimes(string name)
+    {
+        return prodata.Where(p => p.proname == name).Select(p => p.copytimes + 1).DefaultIfEmpty(0).Max();
+    }
+
+    /// <summary>
+    /// The copy takes the next copy count of its name. The copy goes to the top of the list.
     /// </summary>
     public void Copyproject(ProjectData data)
     {
@@ -337,7 +345,7 @@ public class Startcontrol : MonoBehaviour, IEnhancedScrollerDelegate
         {
             proname = data.proname,
 
-            copytimes = prodata.FindAll(p => p.proname == data.proname).Max(p => p.copytimes) + 1,
+            copytimes = NextCopytimes(data.proname),
         };
         // Size, compression, font and frame count are carried over to the copy.
         my_ProjectData.propath = winAndropropath + "/" + my_ProjectData.proname + my_ProjectData.copytimes;
