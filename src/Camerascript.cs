@@ -101,7 +101,7 @@ public class Camerascript : MonoBehaviour
             posindex = ShareData.shotindex,
             picname = -1,
             texSst = PlayerScrollerController._instance.imgcam,
-            t=false,
+            selected = false,
         };
         PlayerScrollerController._instance._data.Insert(ShareData.shotindex, add);
         PlayerScrollerController._instance.Refreshmscroller(ShareData.shotindex);

@@ -91,7 +91,7 @@ public class ImportPic : MonoBehaviour
         dataadd.posindex = PlayerScrollerController.cellindexmid + 1;
         dataadd.picname = GameManager.picnames;
         dataadd.texSst = tex2d;
-        dataadd.t = false;
+        dataadd.selected = false;
         playdatas.Insert(dataadd.posindex, dataadd);
     }
 }

@@ -26,7 +26,7 @@ public class PlayerCellView: EnhancedScrollerCellView
         picnameindex.text = _data.picname.ToString();
         textposindex.text = _data.posindex.ToString();
         rawimg.texture = _data.texSst;
-        imagechoice.gameObject.SetActive(_data.t);
+        imagechoice.gameObject.SetActive(_data.selected);
         // Both branches are needed because a reused cell may still show the clip mark from its
         // last entry.
         if (_data.isclip)

@@ -10,8 +10,8 @@ using UnityEngine.Networking;
 using UnityEngine.UI;
 
 /// <summary>
-/// One timeline frame: picname is the numeric file name of its image and audio, and t marks it as
-/// selected.
+/// One timeline frame: picname is the numeric file name of its image and audio, and selected is
+/// set while it is in the selection.
 /// </summary>
 [Serializable]
 public class PlayerData
@@ -19,7 +19,7 @@ public class PlayerData
     public int posindex;
     public int picname;
     public Texture texSst;
-    public bool t;
+    public bool selected;
     public bool isclip;
     /// <summary>
     /// Saved to JSON as endframe.
@@ -135,15 +135,15 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
             bselect = true;
             ShareData.onechoicenum = cellindexmid;
             ShareData.twochoicenum = ShareData.onechoicenum;
-            _data[cellindexmid].t = true;
+            _data[cellindexmid].selected = true;
             myScroller.RefreshActiveCellViews();
         }
         else
         {
             bselect = false;
-            foreach (PlayerData p in _data.FindAll(PlayerData => PlayerData.t))
+            foreach (PlayerData p in _data.FindAll(PlayerData => PlayerData.selected))
             {
-                p.t = false;
+                p.selected = false;
             }
             myScroller.RefreshActiveCellViews();
         }
@@ -219,14 +219,14 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
                         // end are cleared.
                         for (int i = cellindexmid + 1; i < ShareData.twochoicenum + 1; i++)
                         {
-                            _data[i].t = false;
+                            _data[i].selected = false;
 
                         }
                     }
                     for (int i = ShareData.onechoicenum; i < cellindexmid + 1; i++)
                     {
-                        if (!_data[i].t)
-                            _data[i].t = true;
+                        if (!_data[i].selected)
+                            _data[i].selected = true;
                     }
                 }
                 else if (cellindexmid < ShareData.onechoicenum)
@@ -235,13 +235,13 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
                     {
                         for (int i = ShareData.twochoicenum; i < cellindexmid; i++)
                         {
-                            _data[i].t = false;
+                            _data[i].selected = false;
                         }
                     }
                     for (int i = cellindexmid; i < ShareData.onechoicenum + 1; i++)
                     {
-                        if (!_data[i].t)
-                            _data[i].t = true;
+                        if (!_data[i].selected)
+                            _data[i].selected = true;
                     }
 
 
@@ -251,13 +251,13 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
                     // Back on the anchor, only the neighbours are cleared; at either end only the
                     // one that exists.
                     if (cellindexmid == 0)
-                        _data[cellindexmid + 1].t = false;
+                        _data[cellindexmid + 1].selected = false;
                     else if (cellindexmid == _data.Count - 1)
-                        _data[cellindexmid - 1].t = false;
+                        _data[cellindexmid - 1].selected = false;
                     else
                     {
-                        _data[cellindexmid + 1].t = false;
-                        _data[cellindexmid - 1].t = false;
+                        _data[cellindexmid + 1].selected = false;
+                        _data[cellindexmid - 1].selected = false;
 
                     }
 
@@ -342,14 +342,14 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
                         byte[] byt = System.IO.File.ReadAllBytes(picpath);
                         Texture2D tex2D = new Texture2D(384, 216);                      
                         tex2D.LoadImage(byt);
-                        _data.Add(new PlayerData() { posindex = _data.Count, picname = jsonData.picdata[i].picname, texSst = tex2D, t = false,isclip= jsonData.picdata[i].isclip,DvalueFrames=jsonData.picdata[i].endframe,clip=null,subtitle= jsonData.picdata[i].subtitle });
+                        _data.Add(new PlayerData() { posindex = _data.Count, picname = jsonData.picdata[i].picname, texSst = tex2D, selected = false,isclip= jsonData.picdata[i].isclip,DvalueFrames=jsonData.picdata[i].endframe,clip=null,subtitle= jsonData.picdata[i].subtitle });
                     }
                 }
             }
         }
         // The camera cell is always appended last on load; its name is -1, as in TakePhotos, so the
         // saved timeline never names an existing picture with it.
-        _data.Add(new PlayerData() { posindex = _data.Count, picname = -1, texSst=imgcam, t =false,DvalueFrames=0,subtitle="",isclip=false});
+        _data.Add(new PlayerData() { posindex = _data.Count, picname = -1, texSst=imgcam, selected = false,DvalueFrames=0,subtitle="",isclip=false});
         // _data is never empty here because the camera cell was just added.
         uisoundset.DisplaySoundtxt(_data[0]);
         ShareData.shotindex = _data.Count - 1;
@@ -479,7 +479,7 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
             p.posindex = ShareData.shotindex;
             p.picname = -1;
             p.texSst = imgcam;
-            p.t = false;
+            p.selected = false;
             _data.Insert(ShareData.onechoicenum, p);
         }
         // Deleting at the tail keeps the jump target on the last valid index.
@@ -499,7 +499,7 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
         _data.Reverse(ShareData.onechoicenum, ShareData.twochoicenum - ShareData.onechoicenum + 1);
         for (int i = ShareData.onechoicenum; i < ShareData.twochoicenum + 1; i++)
         {
-            _data[i].t = false;
+            _data[i].selected = false;
         }
         Refreshmscroller(ShareData.onechoicenum);
         SaveList();
@@ -602,7 +602,7 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
         p.posindex = ShareData.shotindex;
         p.picname = -1;
         p.texSst = imgcam;
-        p.t = false;
+        p.selected = false;
         if (cellindexmid < ShareData.shotindex)
         {
             ShareData.shotindex = cellindexmid + 1;
@@ -622,7 +622,7 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
         for (int i = 0; i < _data.Count; i++)
         {
             _data[i].posindex = i;
-            _data[i].t = false;
+            _data[i].selected = false;
         }
         // Find returns null with no camera cell, which throws here, so the list must always keep
         // exactly one.

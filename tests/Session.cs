@@ -92,7 +92,7 @@ public class Session : IDisposable
 
     public static string Marks()
     {
-        return string.Join(",", PlayerScrollerController._instance._data.Where(d => d.t).Select(d => d.posindex));
+        return string.Join(",", PlayerScrollerController._instance._data.Where(d => d.selected).Select(d => d.posindex));
     }
 
     /// <summary>A project folder made by hand: pictures in 预览图 and 拍摄图 and a 项目序列.json listing them.</summary>

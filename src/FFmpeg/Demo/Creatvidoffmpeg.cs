@@ -55,7 +55,7 @@ namespace FFmpeg.Demo
                 yield return new WaitForEndOfFrame();
             }
             myslider.gameObject.SetActive(false);
-            PlayerScrollerController._instance._data.Insert(ShareData.shotindex, new PlayerData() { posindex = ShareData.shotindex, picname = -1, texSst = PlayerScrollerController._instance.imgcam, t = false, isclip = false });
+            PlayerScrollerController._instance._data.Insert(ShareData.shotindex, new PlayerData() { posindex = ShareData.shotindex, picname = -1, texSst = PlayerScrollerController._instance.imgcam, selected = false, isclip = false });
             CreatVideo();
         }
         public void CreatVideo()
