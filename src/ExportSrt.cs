@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using System.IO;
 using System.Diagnostics;
 using System;
-using Debug = UnityEngine.MonoBehaviour;
 
 /// <summary>
 /// Writes frames that have subtitles to an SRT-style text file named after the project.
