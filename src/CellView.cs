@@ -60,7 +60,7 @@ public class CellView : EnhancedScrollerCellView
             director.text = data.director;
             // Duration is frames over fps, e.g. 120 frames at 24 fps shows "5.00"; an fps of 0
             // gives infinity or NaN rather than an exception.
-            filmtime.text = ((float)data.piclength/(float)data.fps).ToString("F2");
+            filmtime.text = (data.piclength / data.fps).ToString("F2");
             piclength.text = data.piclength.ToString();
             recenttime.text = data.recenttime;
             propath.text = data.propath;

@@ -82,7 +82,7 @@ public class LoadingAsync : MonoBehaviour
 
     void SetPercentUI(int progress)
     {
-        loadingSlider.value = (float)progress / 100f;
+        loadingSlider.value = progress / 100f;
         loadingText.text = string.Format("{0}%", progress);
     }
 }

@@ -328,8 +328,7 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
             picnames = Directory.GetFileSystemEntries(photopath).Length;
 
             string productString = File.ReadAllText(jsonpath);
-            JsonData jsonData = new JsonData();
-            jsonData = JsonUtility.FromJson<JsonData>(productString);
+            JsonData jsonData = JsonUtility.FromJson<JsonData>(productString);
             if (jsonData != null && jsonData.picdata != null && jsonData.picdata.Count!=0)
             {
                 for (int i = 0; i < jsonData.picdata.Count; i++)
@@ -397,8 +396,7 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
             else
             {
                
-                AudioClip myClip = DownloadHandlerAudioClip.GetContent(www);
-                frame.clip = myClip;
+                frame.clip = DownloadHandlerAudioClip.GetContent(www);
 
             }
 
@@ -690,8 +688,7 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
     }
     public void Openfile()
     {
-        OpenFileName ofn;
-        ofn = new OpenFileName();
+        OpenFileName ofn = new OpenFileName();
         ofn.structSize = Marshal.SizeOf(ofn);
         ofn.filter = "图片文件(*.jpg*.png)\0*.jpg;*.png";
         // Buffer sizes tell the dialog how many characters it may write, 1024 for paths and 64 for

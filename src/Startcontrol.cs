@@ -209,7 +209,6 @@ public class Startcontrol : MonoBehaviour, IEnhancedScrollerDelegate
     public void WriteProjectJson()
     {
         Jsondatapro writepro = new Jsondatapro();
-        writepro.jsonprodata = new List<ProjectData>();
         writepro.jsonprodata = prodata;
 
         string json = JsonUtility.ToJson(writepro, true);

@@ -102,7 +102,7 @@ public class Uckcontrol : MonoBehaviour
         // Mouse and ReadPixels coordinates both start at the bottom-left, so the truncated mouse
         // position indexes the grab directly. For example, a click at (400.7, 300.2) samples pixel
         // (400, 300).
-        m_textrue = new Texture2D((int)Screen.width, (int)Screen.height, TextureFormat.RGB24, false);
+        m_textrue = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
         m_textrue.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
         m_textrue.Apply();
         uck.SelectedColor = m_textrue.GetPixel(mpx, mpy);
@@ -150,10 +150,9 @@ public class Uckcontrol : MonoBehaviour
         pth.flags = 0x00080000 | 0x00001000 | 0x00000800 | 0x00000200 | 0x00000008;
         if (WindowDll.GetOpenFileName(pth))
         {
-            string[] filepath = new string[] { "\0" };
             // RemoveEmptyEntries drops the NUL padding of the 1024-char buffer. Entry 0 is used as
             // is, and each later entry is joined onto it to form a full path.
-            string[] path = pth.file.Split(filepath, StringSplitOptions.RemoveEmptyEntries);
+            string[] path = pth.file.Split(new string[] { "\0" }, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < path.Length; i++)
             {
                 string allpath = path[0];

@@ -222,7 +222,7 @@ public class Uisoundset : MonoBehaviour
             audiopath = GameManager.recordpath + "/" + ply.picname + ".wav";
             // The length in seconds is frames divided by fps. For example, 24 frames at 12 fps
             // gives "2.00".
-            txtlength.text = ((float)ply.DvalueFrames / GameManager.myprojectdata.fps).ToString("F2");
+            txtlength.text = (ply.DvalueFrames / GameManager.myprojectdata.fps).ToString("F2");
 
 
             btnrecord.interactable = false;
@@ -354,10 +354,9 @@ public class Uisoundset : MonoBehaviour
         ofn.flags = 0x00080000 | 0x00000800 | 0x00001000 | 0x00000200 | 0x00000008;
         if (WindowDll.GetOpenFileName(ofn))//选择完文件返回为yes
         {
-            string[] nbc = new string[] { "\0" };
             // With multi-select, the buffer holds the folder and then file names separated by
             // nulls. Only the first name is joined to the folder, so the loop ends after it.
-            string[] pathbuff = ofn.file.Split(nbc, StringSplitOptions.RemoveEmptyEntries);
+            string[] pathbuff = ofn.file.Split(new string[] { "\0" }, StringSplitOptions.RemoveEmptyEntries);
             string filepath = "";
             for (int i = 0; i < pathbuff.Length && i < 2; i++)
             {

@@ -41,8 +41,7 @@ public class Uploadproject : MonoBehaviour
         idsc = "YOUR_ACCESS_KEY_SECRET";
         bucketName = "example-bucket";
 
-        string path = GameManager.videopath;
-        localFileName = path;
+        localFileName = GameManager.videopath;
 
 
 

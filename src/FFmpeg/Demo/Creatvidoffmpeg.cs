@@ -45,10 +45,9 @@ namespace FFmpeg.Demo
                 string oldpath = GameManager.photopath + "/" + PlayerScrollerController._instance._data[i].picname.ToString() + ".jpg";
                 if (File.Exists(oldpath))
                 {
-                    FileInfo frwjson = new FileInfo(oldpath);
                     // The photos are numbered as they are copied, e.g. the eighth gives 00007.jpg,
                     // matching %05d; a missing photo is skipped without leaving a gap.
-                    frwjson.CopyTo(GameManager.imgffpath + "/" + (copied++).ToString("00000") + ".jpg", true);
+                    new FileInfo(oldpath).CopyTo(GameManager.imgffpath + "/" + (copied++).ToString("00000") + ".jpg", true);
                 }
                 // Advanced even for missing photos so the slider reaches its maximum.
                 myslider.value++;
