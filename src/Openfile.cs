@@ -22,7 +22,7 @@ public class WindowDll
 
 public class OpenUrl : MonoBehaviour
 {
-    public static System.Diagnostics.Process c;
+    public static System.Diagnostics.Process process;
 
     // Start is called before the first frame update
     void Start()
@@ -36,11 +36,11 @@ public class OpenUrl : MonoBehaviour
     }
 
     /// <summary>
-    /// Hands the url to the OS through Process.Start and keeps the last started process in c.
+    /// Hands the url to the OS through Process.Start and keeps the last started process.
     /// </summary>
     public void Openweb(string url)
     {
-        c=System.Diagnostics.Process.Start(url);
+        process=System.Diagnostics.Process.Start(url);
     }
 
    

@@ -721,9 +721,9 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
 
                     string newpath = photopath + "/" + picnames.ToString() + ".jpg";
                     string pathsst = filepathsst + "/" + picnames.ToString() + ".jpg";
-                    byte[] bbbyt = System.IO.File.ReadAllBytes(fileName);
+                    byte[] bytes = System.IO.File.ReadAllBytes(fileName);
                     Texture2D tex2D = new Texture2D(1920, 1080);
-                    tex2D.LoadImage(bbbyt);
+                    tex2D.LoadImage(bytes);
                     // Each image goes in before the middle cell in selection order, and copies go
                     // to both photo folders under the new number.
                     _data.Insert(iadd, new PlayerData() { picname = picnames, texSst = tex2D });

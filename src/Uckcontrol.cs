@@ -134,25 +134,25 @@ public class Uckcontrol : MonoBehaviour
     }
     public void Openfile()
     {
-        OpenFileName pth = new OpenFileName();
+        OpenFileName ofn = new OpenFileName();
         // The dialog requires structSize to be the marshalled size of the struct.
-        pth.structSize = Marshal.SizeOf(pth);
-        pth.filter = "图片文件(*.jpg*.png)\0*.jpg;*.png";
+        ofn.structSize = Marshal.SizeOf(ofn);
+        ofn.filter = "图片文件(*.jpg*.png)\0*.jpg;*.png";
         // The dialog writes into these preallocated buffers. The max fields give it their
         // capacity.
-        pth.file = new string(new char[1024]);
-        pth.maxFile = pth.file.Length;
-        pth.fileTitle = new string(new char[64]);
-        pth.maxFileTitle = pth.fileTitle.Length;
-        pth.initialDir = Application.streamingAssetsPath.Replace('/', '\\');//默认路径
-        pth.title = "选择图片文件";
-        pth.defExt = "JPG";
-        pth.flags = 0x00080000 | 0x00001000 | 0x00000800 | 0x00000200 | 0x00000008;
-        if (WindowDll.GetOpenFileName(pth))
+        ofn.file = new string(new char[1024]);
+        ofn.maxFile = ofn.file.Length;
+        ofn.fileTitle = new string(new char[64]);
+        ofn.maxFileTitle = ofn.fileTitle.Length;
+        ofn.initialDir = Application.streamingAssetsPath.Replace('/', '\\');//默认路径
+        ofn.title = "选择图片文件";
+        ofn.defExt = "JPG";
+        ofn.flags = 0x00080000 | 0x00001000 | 0x00000800 | 0x00000200 | 0x00000008;
+        if (WindowDll.GetOpenFileName(ofn))
         {
             // RemoveEmptyEntries drops the NUL padding of the 1024-char buffer. Entry 0 is used as
             // is, and each later entry is joined onto it to form a full path.
-            string[] path = pth.file.Split(new string[] { "\0" }, StringSplitOptions.RemoveEmptyEntries);
+            string[] path = ofn.file.Split(new string[] { "\0" }, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < path.Length; i++)
             {
                 string allpath = path[0];

@@ -146,21 +146,21 @@ public class Uisoundset : MonoBehaviour
         {
             btnAsr.GetComponentInChildren<Text>().text = "正在转换";
             // Speech.Asr is called on the main thread, so the UI waits until it returns.
-            string location = Speech.Asr(audiopath);
+            string recognized = Speech.Asr(audiopath);
 
-            if (location == null)
+            if (recognized == null)
             {
                 //这个只是为了告诉大家请返回重启软件
                 btnAsr.GetComponentInChildren<Text>().text = "转换失败";
                 return;
             }
             // Chinese full stops are removed so the subtitle has no trailing punctuation.
-            location = location.Replace("。", "");
-            subtitleEditText.text = location;
-            subtitleTextDisplay.text = location;
-            myplayerdata.subtitle = location;
+            recognized = recognized.Replace("。", "");
+            subtitleEditText.text = recognized;
+            subtitleTextDisplay.text = recognized;
+            myplayerdata.subtitle = recognized;
             btnAsr.GetComponentInChildren<Text>().text = "转换成功";
-            Debug.Log("语音转文字" + location);
+            Debug.Log("语音转文字" + recognized);
         }
     }
     #endregion
@@ -244,7 +244,7 @@ public class Uisoundset : MonoBehaviour
         btnAsr.GetComponentInChildren<Text>().text = "转文字";
     }
 
-    int t = 4;
+    int countdown = 4;
     /// <summary>
     /// 录制音效
     /// </summary>
@@ -256,9 +256,9 @@ public class Uisoundset : MonoBehaviour
         }
         else
         {
-            // t starts at 4 because Tipsthreesec first runs at once and decrements, which gives a
-            // countdown of 3, 2, 1, then recording starts at 0.
-            t = 4;
+            // countdown starts at 4 because Tipsthreesec first runs at once and decrements, which
+            // gives a countdown of 3, 2, 1, then recording starts at 0.
+            countdown = 4;
             InvokeRepeating("Tipsthreesec", 0, 1);
             btnrecord.image.sprite = endrecord;
         }
@@ -270,16 +270,16 @@ public class Uisoundset : MonoBehaviour
     private void Tipsthreesec()
     {
         btnrecord.interactable = false;
-        t--;
-        txttips.text = t.ToString();
-        if (t == 0)
+        countdown--;
+        txttips.text = countdown.ToString();
+        if (countdown == 0)
         {
             StartRecording();
         }
 
         // One tick after recording starts, the countdown stops and the record button becomes
         // clickable again so it can be used to stop.
-        if (t == -1)
+        if (countdown == -1)
         {
             txttips.text = null;
             btnrecord.interactable = true;

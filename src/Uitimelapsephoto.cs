@@ -9,7 +9,7 @@ using UnityEngine.UI;
 public class Uitimelapsephoto : MonoBehaviour
 {
     private Button starttimelapse;
-    private float t;
+    private float duration;
     private float timelapse;
 
     private InputField inptimelapse, inpt;
@@ -39,9 +39,9 @@ public class Uitimelapsephoto : MonoBehaviour
     /// <summary>
     /// 手动差分拍照
     /// </summary>
-    /// <param name="t"></param>
+    /// <param name="duration"></param>
     /// <param name="timelapse"></param>
-    public void TimeLapseTakephoto(float t, float timelapse)
+    public void TimeLapseTakephoto(float duration, float timelapse)
     {
         // A second click stops the series at once by running the close routine, and drops the
         // series' own timed stop so that it can't end a later series.
@@ -55,10 +55,10 @@ public class Uitimelapsephoto : MonoBehaviour
         {
             //开始间隔拍照
             starttimelapse.image.sprite = stopimg;
-            // The series stops itself after t seconds, by Invoke, which goes on while the panel is
-            // hidden as a coroutine would not. The first photo is taken right away and then one
-            // every timelapse seconds.
-            Invoke("CloseTimeLapse", t);
+            // The series stops itself after duration seconds, by Invoke, which goes on while the
+            // panel is hidden as a coroutine would not. The first photo is taken right away and
+            // then one every timelapse seconds.
+            Invoke("CloseTimeLapse", duration);
             this.InvokeRepeating("Cfpaizhao", 0, timelapse);
             yssy = true;
         }

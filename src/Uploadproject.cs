@@ -14,9 +14,9 @@ public class Uploadproject : MonoBehaviour
 	private string m_info;
 	private OssClient client;
 
-    string id;
-    string idsc;
-    string endp;
+    string accessKeyId;
+    string accessKeySecret;
+    string endpoint;
     string bucketName;
     string objectName;
     string localFileName;
@@ -36,9 +36,9 @@ public class Uploadproject : MonoBehaviour
     }
 
     void Start () {
-        endp = "oss-cn-beijing.aliyuncs.com";
-        id = "YOUR_ACCESS_KEY_ID";
-        idsc = "YOUR_ACCESS_KEY_SECRET";
+        endpoint = "oss-cn-beijing.aliyuncs.com";
+        accessKeyId = "YOUR_ACCESS_KEY_ID";
+        accessKeySecret = "YOUR_ACCESS_KEY_SECRET";
         bucketName = "example-bucket";
 
         localFileName = GameManager.videopath;
@@ -53,7 +53,7 @@ public class Uploadproject : MonoBehaviour
         // string.
         myprocessview.urltxt.text = "https://www.video-portal.example/user/play.html?movie=" + HttpUtility.UrlEncode(objectName);
         // 创建OssClient实例。
-        client = new OssClient(endp, id, idsc);
+        client = new OssClient(endpoint, accessKeyId, accessKeySecret);
         btnupload.onClick.AddListener(Upload);
     }
 
@@ -92,12 +92,12 @@ public class Uploadproject : MonoBehaviour
         progresscount = 0;
         // The project record is posted at the same time as the video, not after the video
         // finishes.
-        StartCoroutine(IPostData());
-        StartCoroutine(Upoadpro());
+        StartCoroutine(UploadVideo());
+        StartCoroutine(PostProjectData());
     }
 
 
-    IEnumerator IPostData()
+    IEnumerator UploadVideo()
     {
         //上传视频文件
         yield return new WaitForEndOfFrame();
@@ -145,7 +145,7 @@ public class Uploadproject : MonoBehaviour
 
     }
     
-    IEnumerator Upoadpro()
+    IEnumerator PostProjectData()
     {
         //上传项目资料
         byte[] bytes = File.ReadAllBytes(GameManager.photopath + "/1.jpg");
