@@ -141,7 +141,7 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
         else
         {
             bselect = false;
-            foreach (PlayerData p in _data.FindAll(PlayerData => PlayerData.selected))
+            foreach (PlayerData p in _data.FindAll(d => d.selected))
             {
                 p.selected = false;
             }
@@ -529,7 +529,7 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
             recordcopydata.Add(new PlayerData { texSst = _data[i].texSst,picname= _data[i].picname });
 
         }
-        recordcopydata.RemoveAll(recordcopydata => recordcopydata.texSst == imgcam);
+        recordcopydata.RemoveAll(d => d.texSst == imgcam);
         Uipiceditor.pasteTip.text = recordcopydata.Count.ToString();
     }
     public void Pastepic()
@@ -564,7 +564,7 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
                 _data.RemoveAt(ShareData.onechoicenum);
             }
         }
-        recordcopydata.RemoveAll(recordcopydata => recordcopydata.texSst == imgcam);
+        recordcopydata.RemoveAll(d => d.texSst == imgcam);
         Uipiceditor.pasteTip.text = recordcopydata.Count.ToString();
         Refreshmscroller(ShareData.onechoicenum);
         SaveList();
@@ -595,7 +595,7 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
             return;
         // Removing first shifts indices after the old camera position down by one, which the two
         // branches below allow for.
-        _data.RemoveAll(PlayerData => PlayerData.texSst == imgcam);
+        _data.RemoveAll(d => d.texSst == imgcam);
         PlayerData p = new PlayerData();
         p.posindex = ShareData.shotindex;
         p.picname = -1;
@@ -624,7 +624,7 @@ public class PlayerScrollerController : GameManager, EnhancedUI.EnhancedScroller
         }
         // Find returns null with no camera cell, which throws here, so the list must always keep
         // exactly one.
-        ShareData.shotindex= _data.Find(PlayerData => PlayerData.texSst == imgcam).posindex;
+        ShareData.shotindex= _data.Find(d => d.texSst == imgcam).posindex;
         myScroller.ReloadData();
         myScroller.RefreshActiveCellViews();
         myScroller.JumpToDataIndex(jumpindex, 0.5f, 0.5f, true, _instance.myScrollerTweenType);

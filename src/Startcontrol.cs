@@ -247,9 +247,9 @@ public class Startcontrol : MonoBehaviour, IEnhancedScrollerDelegate
     /// </summary>
     public void DeletProject(string pronamedel, string filepath)
     {
-        prodata.Remove(prodata.Find((ProjectData ProjectData) =>
+        prodata.Remove(prodata.Find((ProjectData p) =>
         {
-            return ProjectData.proname == pronamedel && ProjectData.propath == filepath;
+            return p.proname == pronamedel && p.propath == filepath;
         }));
 
         if (Directory.Exists(filepath))
